@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PritetroSelectable:MonoBehaviour
+{
+	public MapObject mapObj;
+	public bool isClickable = true;
+}

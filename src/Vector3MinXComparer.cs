@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Vector3MinXComparer : IComparer<Vector3>
+{
+    public int Compare(Vector3 v0, Vector3 v1)
+    {
+        return v0.x.CompareTo(v1.x);
+    }
+}
