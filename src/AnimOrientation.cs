@@ -1,0 +1,8 @@
+/// <summary>
+/// Orientation d'une animation de glissement.
+/// </summary>
+public enum AnimOrientation
+{
+    Horizontal,
+    Vertical
+}

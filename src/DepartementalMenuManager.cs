@@ -1,0 +1,8 @@
+/// <summary>
+/// Manager des menus de l'arbo départementale.
+/// </summary>
+public class DepartementalMenuManager : MenuManager
+{
+    /// <summary>Facteur d'échelle de l'écran</summary>
+    public static float ScreenScale { get; private set; }
+}

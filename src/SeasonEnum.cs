@@ -1,0 +1,7 @@
+/// <summary>
+/// Saisons gérées par l'application.
+/// </summary>
+public enum SeasonEnum
+{
+    SUMMER
+}
