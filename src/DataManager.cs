@@ -188,8 +188,8 @@ public class DataManager
         LoadingManager.SetInfo("Chargement des données : " + n + "," + language + " ");
         if (info.Node["copy_id"] != null)
         {//It's a copy of preexisting data
-            DataNode nodeCopy = GetNode(info.Node["copy_id"]);
-            DuplicateData(nodeCopy, info.URL, language, null, snap);
+            DataNode nodeCopy = GetNode(info.Node["copy_id"], language);
+            DuplicateData(nodeCopy, info.URL, language, GetNode(info.URL, language), snap);
         }
         else if (!mAllNodesById[language].ContainsKey(id))
         {

@@ -1,7 +1,7 @@
-using System;
+using UnityEngine;
 
 /// <summary>
-/// Informations de progression du chargement.
+/// Informations de progression du chargement, écrites dans le journal.
 /// </summary>
 public static class LoadingManager
 {
@@ -9,11 +9,11 @@ public static class LoadingManager
 
     public static void SetInfo(string pInfo)
     {
-        throw new NotImplementedException();
+        Debug.Log("[Chargement] " + pInfo);
     }
 
     public static void SetSecondCompletion(float pCompletion)
     {
-        throw new NotImplementedException();
+        Debug.Log("[Chargement] " + pCompletion.ToString("0%"));
     }
 }

@@ -43,6 +43,10 @@ public abstract class MapObject
     /// </summary>
     public static MapObject CreateMapObject(JSONNode pWorldNode, DataNode pData, Style pWorldStyle)
     {
+        if (pWorldNode == null)
+        {
+            return null;
+        }
         throw new NotImplementedException();
     }
 

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,6 +5,10 @@ using UnityEngine;
 /// </summary>
 public abstract class MenuManager : MonoBehaviour
 {
+    #region Members
+    private Transform mTrash;
+    #endregion
+
     #region Properties
     /// <summary>Url courante</summary>
     public string CurrentUrl { get; set; }
@@ -13,43 +16,53 @@ public abstract class MenuManager : MonoBehaviour
     /// <summary>Url de départ de la navigation</summary>
     public string StartArbo
     {
-        get { throw new NotImplementedException(); }
+        get { return "/"; }
     }
 
-    /// <summary>Parent des menus et items inutilisés</summary>
+    /// <summary>Parent caché des menus et items mis de côté</summary>
     public Transform Trash
     {
-        get { throw new NotImplementedException(); }
+        get
+        {
+            if (mTrash == null)
+            {
+                GameObject lTrash = new GameObject("Trash");
+                lTrash.AddComponent<RectTransform>();
+                lTrash.transform.SetParent(transform, false);
+                lTrash.SetActive(false);
+                mTrash = lTrash.transform;
+            }
+            return mTrash;
+        }
     }
     #endregion
 
     #region Navigation
-    public virtual void Setup()
+    public abstract void Setup();
+
+    public abstract void NavigateTo(string pUrl);
+
+    public void NavigateTo(DataNode pNode)
     {
-        throw new NotImplementedException();
+        NavigateTo(pNode.Url);
     }
 
-    public virtual void NavigateTo(string pUrl)
-    {
-        throw new NotImplementedException();
-    }
-
-    public virtual void NavigateTo(DataNode pNode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public virtual void UpdateLanguage()
-    {
-        throw new NotImplementedException();
-    }
+    public abstract void UpdateLanguage();
     #endregion
 
     /// <summary>
-    /// Crée le menu de template pTemplate pour la donnée pNode (qui peut être null), avec le style pStyle.
+    /// Crée le menu de template pTemplate pour la donnée pNode (qui peut être null) sous pParent,
+    /// avec le style de la donnée, à défaut le style nommé pStyle.
     /// </summary>
     public IMenu<InfosEnum, InfosEnum> CreateMenu(DataNode pNode, Transform pParent, string pTemplate, string pStyle)
     {
-        throw new NotImplementedException();
+        GameObject lGO;
+        IMenu<InfosEnum, InfosEnum> lMenu = (IMenu<InfosEnum, InfosEnum>)Utils.CreateObjectWithInterface(pTemplate, typeof(IMenu<InfosEnum, InfosEnum>), out lGO);
+        if (lMenu != null)
+        {
+            Style lStyle = pNode != null && pNode.Behaviour.MainStyle != null ? pNode.Behaviour.MainStyle : Style.GetStyle(pStyle);
+            lMenu.Init(pNode, pParent, lStyle);
+        }
+        return lMenu;
     }
 }

@@ -44,8 +44,9 @@ namespace UnityEngine
             EngineState.ResumeCoroutines(true);
             EngineState.ProcessDestroys();
 
-            // let background work (HTTP requests) go on: the simulated clock does not wait for it
-            if (EngineState.AwaitingAsync())
+            // background work (HTTP requests) goes on during the frame: up to one frame of real time
+            System.Diagnostics.Stopwatch lWatch = System.Diagnostics.Stopwatch.StartNew();
+            while ((EngineState.AwaitingAsync() || Networking.UnityWebRequest.InFlight > 0) && lWatch.ElapsedMilliseconds < 33)
             {
                 Thread.Sleep(1);
             }

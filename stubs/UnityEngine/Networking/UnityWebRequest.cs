@@ -21,6 +21,8 @@ namespace UnityEngine.Networking
         }
 
         // Timeouts are per request (UnityWebRequest.timeout), so the shared client has none
+        // requests sent and not finished: the engine's frame waits for them up to one frame of real time
+        internal static int InFlight;
         private static readonly HttpClient cClient = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
         private readonly Dictionary<string, string> mHeaders = new Dictionary<string, string>();
@@ -80,6 +82,7 @@ namespace UnityEngine.Networking
                 throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
             }
             mOperation = new UnityWebRequestAsyncOperation(this);
+            Interlocked.Increment(ref InFlight);
             Task.Run(RunAsync);
             return mOperation;
         }
@@ -145,6 +148,7 @@ namespace UnityEngine.Networking
             downloadHandler?.ReceiveData(pBody ?? Array.Empty<byte>());
             mResult = pResult;
             mDone = true;
+            Interlocked.Decrement(ref InFlight);
         }
 
         // Aborts a request still running; the handler stays readable
