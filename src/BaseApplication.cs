@@ -75,6 +75,10 @@ public class BaseApplication : MonoBehaviour
     {
         CoroutineObject lCoroutine = CoroutineObject.GetInstance();
 
+        // Monde (les objets de la carte s'y placent au chargement des données)
+        CoordSystem = new CoordinatesSystem();
+        WorldMng = CreateObject("World").AddComponent<WorldManager>();
+
         // Données et styles
         yield return lCoroutine.StartCoroutine(DataDownloader.Setup());
         string lStylesPath = Path.Combine(Application.streamingAssetsPath, "project_styles");
@@ -90,9 +94,7 @@ public class BaseApplication : MonoBehaviour
         DataManager.GetInstance().Reset();
         yield return lCoroutine.StartCoroutine(DataManager.GetInstance().Setup());
 
-        // Monde, caméra, interactions
-        CoordSystem = new CoordinatesSystem();
-        WorldMng = CreateObject("World").AddComponent<WorldManager>();
+        // Caméra, interactions
         TouchMng = CreateObject("TouchManager").AddComponent<TouchManager>();
         Disp3D = new Displayer3D();
         renderTexture3D = new RenderTexture(Screen.width, Screen.height, 24);
@@ -100,14 +102,13 @@ public class BaseApplication : MonoBehaviour
         CameraMgr.Setup(WorldMng);
 
         // Modules activés par la configuration
-        GameObject lModulesGO = CreateObject("Modules");
         JSONNode lModulesNode = Config.Root["modules"];
         for (int i = 0; i < lModulesNode.Count; i++)
         {
             Type lType = Type.GetType(lModulesNode[i].Key);
             if (lType != null && typeof(IModule).IsAssignableFrom(lType) && lModulesNode[i].AsBool)
             {
-                IModule lModule = (IModule)lModulesGO.AddComponent(lType);
+                IModule lModule = (IModule)CreateObject(lType.Name).AddComponent(lType);
                 mModules.Add(lModule);
                 yield return lCoroutine.StartCoroutine(lModule.Setup(Style.GetStyle(lType.Name), DataManager.GetInstance().GetAllNode(LanguageManager.CurrentLanguage), LanguageManager.CurrentLanguage));
             }

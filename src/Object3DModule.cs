@@ -1,54 +1,11 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-
 /// <summary>
-/// Module des objets 3D posés sur la carte.
+/// Module des objets 3D posés sur la carte. Aucune donnée n'a de géométrie d'objet 3D (seuls Point, LineString et Polygon existent ;
+/// les clés Track_ObjectStyle n'ont pas de lecteur) : le module ne gère aucun objet.
 /// </summary>
-public class Object3DModule : AMapModule
+public class Object3DModule : MapObjectModule
 {
-    public override IEnumerator Setup(Style pStyle, List<DataNode> pNode, string pLanguage = "fr")
+    protected override bool Holds(MapObject pObject)
     {
-        throw new NotImplementedException();
-    }
-
-    public override bool SetMode(int pMode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool Select(DataNode pNode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool Unselect(DataNode pNode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool Show(DataNode pNode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool ShowAll(List<DataNode> pAllNode = null)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool Hide(DataNode pNode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool HideAll(List<DataNode> pAllNode = null)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool HideAllExcept(List<DataNode> pAllNode)
-    {
-        throw new NotImplementedException();
+        return false;
     }
 }

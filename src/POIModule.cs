@@ -1,54 +1,10 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-
 /// <summary>
-/// Module des points d'intérêt sur la carte.
+/// Module des points d'intérêt sur la carte (objets Point).
 /// </summary>
-public class POIModule : AMapModule
+public class POIModule : MapObjectModule
 {
-    public override IEnumerator Setup(Style pStyle, List<DataNode> pNode, string pLanguage = "fr")
+    protected override bool Holds(MapObject pObject)
     {
-        throw new NotImplementedException();
-    }
-
-    public override bool SetMode(int pMode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool Select(DataNode pNode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool Unselect(DataNode pNode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool Show(DataNode pNode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool ShowAll(List<DataNode> pAllNode = null)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool Hide(DataNode pNode)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool HideAll(List<DataNode> pAllNode = null)
-    {
-        throw new NotImplementedException();
-    }
-
-    public override bool HideAllExcept(List<DataNode> pAllNode)
-    {
-        throw new NotImplementedException();
+        return pObject is Point;
     }
 }

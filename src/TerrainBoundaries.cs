@@ -1,12 +1,17 @@
-using System;
-
 /// <summary>
-/// Limites du terrain.
+/// Limites du terrain : rectangle horizontal (coins min et max) et bornes verticales.
 /// </summary>
 public struct TerrainBoundaries
 {
-    public TerrainBoundaries(int pX, int pY, int pZ, int pW, int pMin, int pMax)
+    public readonly int MinX, MinY, MaxX, MaxY, MinAltitude, MaxAltitude;
+
+    public TerrainBoundaries(int pMinX, int pMinY, int pMaxX, int pMaxY, int pMinAltitude, int pMaxAltitude)
     {
-        throw new NotImplementedException();
+        MinX = pMinX;
+        MinY = pMinY;
+        MaxX = pMaxX;
+        MaxY = pMaxY;
+        MinAltitude = pMinAltitude;
+        MaxAltitude = pMaxAltitude;
     }
 }

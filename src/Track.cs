@@ -199,7 +199,7 @@ public class Track : MapObject
             if (i != 0)
             {
                 Distance += Vector3.Distance(lCoordConverted[i - 1], lCoordConverted[i]);
-                var delta = lCoordConverted[i - 1].y - lCoordConverted[i].y;
+                var delta = lCoordConverted[i].y - lCoordConverted[i - 1].y;
                 if (delta > 0)
                     CumulatedHeight_Positive += delta;
                 else

@@ -1,10 +1,9 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Module du point "Vous êtes ici" (position de la table).
+/// Module du point "Vous êtes ici" (position de la table, Config.Other.TabCoord en Lambert-93).
 /// </summary>
 public class YouAreHerePOI : MonoBehaviour, IModule
 {
@@ -14,32 +13,29 @@ public class YouAreHerePOI : MonoBehaviour, IModule
     #region IModule
     public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
-        throw new NotImplementedException();
+        WorldCoordinates = BaseApplication.GetInstance().CoordSystem.GPSToWorld(Config.Other.TabCoord);
+        yield break;
     }
 
     public void Activate()
     {
-        throw new NotImplementedException();
     }
 
     public void Deactivate()
     {
-        throw new NotImplementedException();
     }
 
     public bool SetMode(int pMode)
     {
-        throw new NotImplementedException();
+        return false;
     }
 
     public void UpdateLanguage()
     {
-        throw new NotImplementedException();
     }
 
     public void UpdateModule()
     {
-        throw new NotImplementedException();
     }
     #endregion
 }

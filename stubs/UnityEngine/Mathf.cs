@@ -1,37 +1,36 @@
 // Stand-in for Unity: UnityEngine.Mathf (float math with Unity's semantics: Sign(0) = 1, banker's RoundToInt)
 using System;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Mathf
 {
-    public static class Mathf
+    public const float PI = (float)Math.PI;
+    public const float Deg2Rad = PI * 2f / 360f;
+    public const float Rad2Deg = 1f / Deg2Rad;
+    public const float Infinity = float.PositiveInfinity;
+    public static readonly float Epsilon = float.Epsilon;
+
+    public static float Abs(float f) => Math.Abs(f);
+    public static float Sqrt(float f) => (float)Math.Sqrt(f);
+    public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+    public static float Sign(float f) => f >= 0f ? 1f : -1f;
+
+    public static int RoundToInt(float f) => (int)Math.Round(f);
+    public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+    public static int FloorToInt(float f) => (int)Math.Floor(f);
+
+    public static float Min(float a, float b) => a < b ? a : b;
+    public static float Max(float a, float b) => a > b ? a : b;
+    public static int Max(int a, int b) => a > b ? a : b;
+
+    public static float Clamp(float value, float min, float max) => value < min ? min : (value > max ? max : value);
+    public static int Clamp(int value, int min, int max) => value < min ? min : (value > max ? max : value);
+    public static float Clamp01(float value) => value < 0f ? 0f : (value > 1f ? 1f : value);
+
+    public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+    public static bool Approximately(float a, float b)
     {
-        public const float PI = (float)Math.PI;
-        public const float Deg2Rad = PI * 2f / 360f;
-        public const float Rad2Deg = 1f / Deg2Rad;
-        public const float Infinity = float.PositiveInfinity;
-        public static readonly float Epsilon = float.Epsilon;
-
-        public static float Abs(float f) => Math.Abs(f);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
-
-        public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-
-        public static float Min(float a, float b) => a < b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
-
-        public static float Clamp(float value, float min, float max) => value < min ? min : (value > max ? max : value);
-        public static int Clamp(int value, int min, int max) => value < min ? min : (value > max ? max : value);
-        public static float Clamp01(float value) => value < 0f ? 0f : (value > 1f ? 1f : value);
-
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-        }
+        return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
     }
 }

@@ -1,24 +1,23 @@
 // Stand-in for Unity: UnityEngine.Ray (the direction is kept normalized, as Unity)
 using System.Globalization;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public struct Ray
 {
-    public struct Ray
+    private Vector3 mOrigin;
+    private Vector3 mDirection;
+
+    public Ray(Vector3 origin, Vector3 direction)
     {
-        private Vector3 mOrigin;
-        private Vector3 mDirection;
-
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            mOrigin = origin;
-            mDirection = direction.normalized;
-        }
-
-        public Vector3 origin { get => mOrigin; set => mOrigin = value; }
-        public Vector3 direction { get => mDirection; set => mDirection = value.normalized; }
-
-        public Vector3 GetPoint(float distance) => mOrigin + mDirection * distance;
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", mOrigin, mDirection);
+        mOrigin = origin;
+        mDirection = direction.normalized;
     }
+
+    public Vector3 origin { get => mOrigin; set => mOrigin = value; }
+    public Vector3 direction { get => mDirection; set => mDirection = value.normalized; }
+
+    public Vector3 GetPoint(float distance) => mOrigin + mDirection * distance;
+
+    public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", mOrigin, mDirection);
 }

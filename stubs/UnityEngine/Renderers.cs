@@ -2,93 +2,92 @@
 using System;
 using System.Collections.Generic;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public class Material : Object
 {
-    public class Material : Object
+    public Color color { get; set; } = Color.white;
+
+    internal Material()
     {
-        public Color color { get; set; } = Color.white;
-
-        internal Material()
-        {
-            mName = "Default-Material";
-        }
-
-        public Material(Material source)
-        {
-            mName = source.mName;
-            color = source.color;
-        }
+        mName = "Default-Material";
     }
 
-    public class Renderer : Component
+    public Material(Material source)
     {
-        private Material mMaterial;
-        [NonSerialized]
-        private bool mOwnsMaterial;
+        mName = source.mName;
+        color = source.color;
+    }
+}
 
-        public bool enabled { get; set; } = true;
+public class Renderer : Component
+{
+    private Material mMaterial;
+    [NonSerialized]
+    private bool mOwnsMaterial;
 
-        /// <summary>This renderer's own material: as Unity, a copy is made on first access when it is shared (e.g. after Instantiate).</summary>
-        public Material material
+    public bool enabled { get; set; } = true;
+
+    /// <summary>This renderer's own material: as Unity, a copy is made on first access when it is shared (e.g. after Instantiate).</summary>
+    public Material material
+    {
+        get
         {
-            get
+            if (!mOwnsMaterial)
             {
-                if (!mOwnsMaterial)
-                {
-                    mMaterial = mMaterial != null ? new Material(mMaterial) : new Material();
-                    mOwnsMaterial = true;
-                }
-                return mMaterial;
-            }
-            set
-            {
-                mMaterial = value;
+                mMaterial = mMaterial != null ? new Material(mMaterial) : new Material();
                 mOwnsMaterial = true;
             }
+            return mMaterial;
         }
-    }
-
-    public class MeshRenderer : Renderer
-    {
-    }
-
-    public class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-        public float widthMultiplier { get; set; } = 1f;
-        public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
-
-        public void Clear()
+        set
         {
+            mMaterial = value;
+            mOwnsMaterial = true;
         }
     }
+}
 
-    public class LineRenderer : Renderer
+public class MeshRenderer : Renderer
+{
+}
+
+public class TrailRenderer : Renderer
+{
+    public float time { get; set; } = 5f;
+    public float widthMultiplier { get; set; } = 1f;
+    public AnimationCurve widthCurve { get; set; } = new AnimationCurve();
+
+    public void Clear()
     {
-        public float widthMultiplier { get; set; } = 1f;
     }
+}
 
-    /// <summary>Only holds its keys (time, value).</summary>
-    [Serializable]
-    public class AnimationCurve
+public class LineRenderer : Renderer
+{
+    public float widthMultiplier { get; set; } = 1f;
+}
+
+/// <summary>Only holds its keys (time, value).</summary>
+[Serializable]
+public class AnimationCurve
+{
+    private List<Vector2> mKeys = new List<Vector2>();
+
+    public int length => mKeys.Count;
+
+    public int AddKey(float time, float value)
     {
-        private List<Vector2> mKeys = new List<Vector2>();
-
-        public int length => mKeys.Count;
-
-        public int AddKey(float time, float value)
+        int i = 0;
+        while (i < mKeys.Count && mKeys[i].x < time)
         {
-            int i = 0;
-            while (i < mKeys.Count && mKeys[i].x < time)
-            {
-                i++;
-            }
-            if (i < mKeys.Count && mKeys[i].x == time)
-            {
-                return -1;
-            }
-            mKeys.Insert(i, new Vector2(time, value));
-            return i;
+            i++;
         }
+        if (i < mKeys.Count && mKeys[i].x == time)
+        {
+            return -1;
+        }
+        mKeys.Insert(i, new Vector2(time, value));
+        return i;
     }
 }

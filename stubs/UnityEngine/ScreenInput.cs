@@ -1,17 +1,16 @@
 // Stand-in for Unity: Screen (size set by the host, 1920x1080 by default) and Input (keys set by the host)
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Screen
 {
-    public static class Screen
-    {
-        public static int width => EngineState.ScreenWidth;
+    public static int width => EngineState.ScreenWidth;
 
-        public static int height => EngineState.ScreenHeight;
-    }
+    public static int height => EngineState.ScreenHeight;
+}
 
-    public static class Input
-    {
-        public static bool GetKey(KeyCode key) => EngineState.KeysHeld.Contains(key) || EngineState.KeysDown.Contains(key);
+public static class Input
+{
+    public static bool GetKey(KeyCode key) => EngineState.KeysHeld.Contains(key) || EngineState.KeysDown.Contains(key);
 
-        public static bool GetKeyDown(KeyCode key) => EngineState.KeysDown.Contains(key);
-    }
+    public static bool GetKeyDown(KeyCode key) => EngineState.KeysDown.Contains(key);
 }

@@ -1,14 +1,13 @@
 // Stand-in for Unity: UnityEngine.SpaceAttribute ([Space(10)] in the inspector; no effect here)
 using System;
 
-namespace UnityEngine
-{
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute
-    {
-        public readonly float height;
+namespace UnityEngine;
 
-        public SpaceAttribute() { height = 8f; }
-        public SpaceAttribute(float height) { this.height = height; }
-    }
+[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+public class SpaceAttribute : Attribute
+{
+    public readonly float height;
+
+    public SpaceAttribute() { height = 8f; }
+    public SpaceAttribute(float height) { this.height = height; }
 }

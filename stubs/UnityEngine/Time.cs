@@ -1,20 +1,19 @@
 // Stand-in for Unity: Time, a simulated clock (each frame lasts exactly 1/30 s, also for "real" time)
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Time
 {
-    public static class Time
-    {
-        public static float time => (float)EngineState.Time;
+    public static float time => (float)EngineState.Time;
 
-        public static float unscaledTime => (float)EngineState.Time;
+    public static float unscaledTime => (float)EngineState.Time;
 
-        public static float deltaTime => Engine.FrameTime;
+    public static float deltaTime => Engine.FrameTime;
 
-        public static float smoothDeltaTime => Engine.FrameTime;
+    public static float smoothDeltaTime => Engine.FrameTime;
 
-        public static float unscaledDeltaTime => Engine.FrameTime;
+    public static float unscaledDeltaTime => Engine.FrameTime;
 
-        public static float realtimeSinceStartup => (float)EngineState.Time;
+    public static float realtimeSinceStartup => (float)EngineState.Time;
 
-        public static int frameCount => EngineState.Frame;
-    }
+    public static int frameCount => EngineState.Frame;
 }

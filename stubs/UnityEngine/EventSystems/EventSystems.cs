@@ -1,7 +1,6 @@
 // Stand-in for Unity: the UnityEngine.EventSystems namespace (only imported by the scripts; nothing from it is used)
-namespace UnityEngine.EventSystems
+namespace UnityEngine.EventSystems;
+
+internal static class EventSystemsPlaceholder
 {
-    internal static class EventSystemsPlaceholder
-    {
-    }
 }

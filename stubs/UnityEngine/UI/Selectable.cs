@@ -2,135 +2,134 @@
 using System;
 using UnityEngine.Events;
 
-namespace UnityEngine.UI
+namespace UnityEngine.UI;
+
+[Serializable]
+public struct ColorBlock
+{
+    public Color normalColor;
+    public Color highlightedColor;
+    public Color pressedColor;
+    public Color selectedColor;
+    public Color disabledColor;
+    public float colorMultiplier;
+    public float fadeDuration;
+
+    // Unity's defaults
+    public static ColorBlock defaultColorBlock => new ColorBlock
+    {
+        normalColor = new Color(1f, 1f, 1f, 1f),
+        highlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
+        pressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f),
+        selectedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
+        disabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f),
+        colorMultiplier = 1f,
+        fadeDuration = 0.1f,
+    };
+}
+
+[DisallowMultipleComponent]
+public class Selectable : MonoBehaviour
+{
+    public bool interactable { get; set; } = true;
+
+    // Tints are not drawn: the block is only kept
+    public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+    public Graphic targetGraphic { get; set; }
+
+    public Image image => targetGraphic as Image;
+
+    // As Unity: without a target graphic, take the Graphic on the same GameObject
+    protected virtual void Awake()
+    {
+        if (targetGraphic == null)
+        {
+            targetGraphic = GetComponent<Graphic>();
+        }
+    }
+}
+
+public class Button : Selectable
 {
     [Serializable]
-    public struct ColorBlock
+    public class ButtonClickedEvent : UnityEvent { }
+    public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+}
+
+public class Toggle : Selectable
+{
+    [Serializable]
+    public class ToggleEvent : UnityEvent<bool> { }
+    private bool mIsOn;
+
+    public ToggleEvent onValueChanged = new ToggleEvent();
+
+    // Setting a different value raises onValueChanged, as Unity
+    public bool isOn
     {
-        public Color normalColor;
-        public Color highlightedColor;
-        public Color pressedColor;
-        public Color selectedColor;
-        public Color disabledColor;
-        public float colorMultiplier;
-        public float fadeDuration;
-
-        // Unity's defaults
-        public static ColorBlock defaultColorBlock => new ColorBlock
+        get => mIsOn;
+        set
         {
-            normalColor = new Color(1f, 1f, 1f, 1f),
-            highlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
-            pressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f),
-            selectedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
-            disabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f),
-            colorMultiplier = 1f,
-            fadeDuration = 0.1f,
-        };
-    }
-
-    [DisallowMultipleComponent]
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable { get; set; } = true;
-
-        // Tints are not drawn: the block is only kept
-        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public Graphic targetGraphic { get; set; }
-
-        public Image image => targetGraphic as Image;
-
-        // As Unity: without a target graphic, take the Graphic on the same GameObject
-        protected virtual void Awake()
-        {
-            if (targetGraphic == null)
+            if (mIsOn == value)
             {
-                targetGraphic = GetComponent<Graphic>();
+                return;
             }
+            mIsOn = value;
+            onValueChanged.Invoke(mIsOn);
         }
     }
+}
 
-    public class Button : Selectable
+public class InputField : Selectable
+{
+    private string mText = "";
+    private int mAnchor;
+    private int mFocus;
+
+    public string text
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        get => mText;
+        set
+        {
+            mText = value ?? "";
+            mAnchor = Math.Min(mAnchor, mText.Length);
+            mFocus = Math.Min(mFocus, mText.Length);
+        }
     }
 
-    public class Toggle : Selectable
+    // True between ActivateInputField and DeactivateInputField (Unity: when the field has the keyboard focus)
+    public bool isFocused { get; private set; }
+
+    // Setting the caret collapses the selection onto it, as Unity
+    public int caretPosition
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool> { }
-        private bool mIsOn;
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
-
-        // Setting a different value raises onValueChanged, as Unity
-        public bool isOn
-        {
-            get => mIsOn;
-            set
-            {
-                if (mIsOn == value)
-                {
-                    return;
-                }
-                mIsOn = value;
-                onValueChanged.Invoke(mIsOn);
-            }
-        }
+        get => mFocus;
+        set { mFocus = mAnchor = Clamp(value); }
     }
 
-    public class InputField : Selectable
+    public int selectionAnchorPosition
     {
-        private string mText = "";
-        private int mAnchor;
-        private int mFocus;
-
-        public string text
-        {
-            get => mText;
-            set
-            {
-                mText = value ?? "";
-                mAnchor = Math.Min(mAnchor, mText.Length);
-                mFocus = Math.Min(mFocus, mText.Length);
-            }
-        }
-
-        // True between ActivateInputField and DeactivateInputField (Unity: when the field has the keyboard focus)
-        public bool isFocused { get; private set; }
-
-        // Setting the caret collapses the selection onto it, as Unity
-        public int caretPosition
-        {
-            get => mFocus;
-            set { mFocus = mAnchor = Clamp(value); }
-        }
-
-        public int selectionAnchorPosition
-        {
-            get => mAnchor;
-            set => mAnchor = Clamp(value);
-        }
-
-        public int selectionFocusPosition
-        {
-            get => mFocus;
-            set => mFocus = Clamp(value);
-        }
-
-        // Unity activates on the next frame; here at once, caret at the end of the text
-        public void ActivateInputField()
-        {
-            isFocused = true;
-            caretPosition = mText.Length;
-        }
-
-        public void DeactivateInputField()
-        {
-            isFocused = false;
-        }
-
-        private int Clamp(int pPos) => Math.Max(0, Math.Min(pPos, mText.Length));
+        get => mAnchor;
+        set => mAnchor = Clamp(value);
     }
+
+    public int selectionFocusPosition
+    {
+        get => mFocus;
+        set => mFocus = Clamp(value);
+    }
+
+    // Unity activates on the next frame; here at once, caret at the end of the text
+    public void ActivateInputField()
+    {
+        isFocused = true;
+        caretPosition = mText.Length;
+    }
+
+    public void DeactivateInputField()
+    {
+        isFocused = false;
+    }
+
+    private int Clamp(int pPos) => Math.Max(0, Math.Min(pPos, mText.Length));
 }

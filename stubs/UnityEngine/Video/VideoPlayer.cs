@@ -1,9 +1,8 @@
 // Stand-in for Unity: UnityEngine.Video.VideoPlayer (holds its url and target; no video is decoded)
-namespace UnityEngine.Video
+namespace UnityEngine.Video;
+
+public sealed class VideoPlayer : Behaviour
 {
-    public sealed class VideoPlayer : Behaviour
-    {
-        public string url { get; set; }
-        public RenderTexture targetTexture { get; set; }
-    }
+    public string url { get; set; }
+    public RenderTexture targetTexture { get; set; }
 }
