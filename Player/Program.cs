@@ -1,6 +1,6 @@
 // The example host: does the Unity player's part. It creates the application component named on its
 // command line in an empty scene, then steps frames and reads commands on standard input:
-// frames N, click <hierarchy path>, key <KeyCode>, dump, quit.
+// frames N, click <hierarchy path>, key <KeyCode>, tap X Y, drag X1 Y1 X2 Y2 N (screen pixels), dump, quit.
 using System;
 using UnityEngine;
 
@@ -49,6 +49,12 @@ public static class Program
                 case "key":
                     Engine.Press(Enum.Parse<KeyCode>(lArg));
                     Engine.Step();
+                    break;
+                case "tap":
+                case "drag":
+                    float[] lP = Array.ConvertAll(lArg.Split(' ', StringSplitOptions.RemoveEmptyEntries), v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture));
+                    Vector2 lFrom = new Vector2(lP[0], lP[1]);
+                    Engine.Drag(new[] { lFrom }, new[] { lP.Length > 3 ? new Vector2(lP[2], lP[3]) : lFrom }, lP.Length > 4 ? (int)lP[4] : 0);
                     break;
                 case "dump":
                     Console.Write(Engine.Dump());

@@ -155,7 +155,7 @@ public class CameraManager : MonoBehaviour
     public bool ObjectIsVisible(Transform pTr)
     {
         Vector3 screenPos = cam.WorldToScreenPoint(pTr.position);
-        return (screenPos.x > 0 && screenPos.x < Screen.width && screenPos.y > 0 && screenPos.y < Screen.height);
+        return (screenPos.z > 0 && screenPos.x > 0 && screenPos.x < Screen.width && screenPos.y > 0 && screenPos.y < Screen.height);
     }
 
     public Camera GetCamera()

@@ -1,47 +1,64 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Module de statistiques de consultation.
+/// Module de statistiques de consultation : une ligne "date;url" par navigation dans StreamingAssets/statistics.csv.
 /// </summary>
 public class StatisticModule : MonoBehaviour, IModule
 {
+    #region Consts
+    private const string cFileName = "statistics.csv";
+    #endregion
+
+    /// <summary>Fichier des consultations</summary>
+    public static string FilePath
+    {
+        get { return Path.Combine(Application.streamingAssetsPath, cFileName); }
+    }
+
+    /// <summary>Ajoute la consultation de pUrl, datée de maintenant</summary>
     public void RegisterConsultation(string pUrl)
     {
-        throw new NotImplementedException();
+        try
+        {
+            File.AppendAllText(FilePath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + ";" + pUrl + "\n");
+        }
+        catch (Exception e)
+        {
+            Debug.LogWarning("Statistiques non enregistrées : " + e.Message);
+        }
     }
 
     #region IModule
     public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
-        throw new NotImplementedException();
+        Directory.CreateDirectory(Application.streamingAssetsPath);
+        yield break;
     }
 
     public void Activate()
     {
-        throw new NotImplementedException();
     }
 
     public void Deactivate()
     {
-        throw new NotImplementedException();
     }
 
     public bool SetMode(int pMode)
     {
-        throw new NotImplementedException();
+        return false;
     }
 
     public void UpdateLanguage()
     {
-        throw new NotImplementedException();
     }
 
     public void UpdateModule()
     {
-        throw new NotImplementedException();
     }
     #endregion
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
+using QRCoder;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -53,9 +54,24 @@ public static class Utils
         lRectTr.sizeDelta = new Vector2(pImage.texture.width * lScale, pImage.texture.height * lScale);
     }
 
-    public static Sprite StringToQRCode(string pText, Color pForeground, Color pBackground, int pSize)
+    /// <summary>QR code de pText (modules pDarkColor sur fond pLightColor), image de pSize pixels de côté</summary>
+    public static Sprite StringToQRCode(string pText, Color pLightColor, Color pDarkColor, int pSize)
     {
-        throw new NotImplementedException();
+        QRCodeData lData = new QRCodeGenerator().CreateQrCode(pText ?? "", QRCodeGenerator.ECCLevel.Q);
+        int lCount = lData.ModuleMatrix.Count;
+        Color[] lPixels = new Color[pSize * pSize];
+        for (int y = 0; y < pSize; y++)
+        {
+            for (int x = 0; x < pSize; x++)
+            {
+                // l'origine des textures est en bas à gauche
+                lPixels[y * pSize + x] = lData.ModuleMatrix[lCount - 1 - y * lCount / pSize][x * lCount / pSize] ? pDarkColor : pLightColor;
+            }
+        }
+        Texture2D lTexture = new Texture2D(pSize, pSize) { name = "QR " + pText };
+        lTexture.SetPixels(lPixels);
+        lTexture.Apply();
+        return Sprite.Create(lTexture, new Rect(0, 0, pSize, pSize), new Vector2(0.5f, 0.5f));
     }
     #endregion
 

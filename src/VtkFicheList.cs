@@ -1,13 +1,11 @@
-using System;
-
 /// <summary>
-/// Liste de fiches du template Valvovo.
+/// Liste de fiches du template Valvovo (template "VtkFicheList") : la liste paginée PagedListMenu.
 /// </summary>
-public class VtkFicheList : BaseListBehavior
+public class VtkFicheList : PagedListMenu
 {
-    /// <summary>Oublie les pages mémorisées des listes plus profondes que url</summary>
+    /// <summary>Oublie les pages mémorisées des listes hors du chemin de pUrl</summary>
     public static void ResetSavePage(string pUrl)
     {
-        throw new NotImplementedException();
+        ClearSavePosition(pUrl);
     }
 }

@@ -33,6 +33,7 @@ public sealed class ServiceHost : IDisposable
         mHandlers = new Dictionary<string, Func<HttpListenerContext, string, int>>
         {
             { "feed", ServeFeed },
+            { "weather", (c, p) => WeatherService.Serve(c, FeedDir) },
         };
         Port = pPort;
         mListener.Prefixes.Add(BaseUrl);

@@ -1,4 +1,4 @@
-// Stand-in for Unity: the engine's loop and the host's controls (frames, reset, scene dump, clicks, keys, screen size); only the host and tests call it
+// Stand-in for Unity: the engine's loop and the host's controls (frames, reset, scene dump, clicks, keys, touches, screen size); only the host and tests call it
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -106,6 +106,35 @@ public static class Engine
         EngineState.KeysDown.Clear();
         EngineState.KeysDown.UnionWith(EngineState.KeysPressed);
         EngineState.KeysPressed.Clear();
+        EngineState.Touches = EngineState.TouchesNext;
+        EngineState.TouchesNext = new Touch[0];
+    }
+
+    /// <summary>The touches of the next frame only (Input.touchCount, GetTouch, touches); positions in screen pixels.</summary>
+    public static void SetTouches(params Touch[] touches)
+    {
+        EngineState.TouchesNext = touches;
+    }
+
+    /// <summary>
+    /// Finger i goes from from[i] to to[i] (screen pixels): Began, then `frames` Moved frames in equal steps, then Ended, one frame each.
+    /// A tap is a drag of 0 frames from and to the same point.
+    /// </summary>
+    public static void Drag(Vector2[] from, Vector2[] to, int frames)
+    {
+        for (int f = 0; f <= frames + 1; f++)
+        {
+            Touch[] lTouches = new Touch[from.Length];
+            for (int i = 0; i < from.Length; i++)
+            {
+                Vector2 lStep = (to[i] - from[i]) * (1f / Math.Max(frames, 1));
+                TouchPhase lPhase = f == 0 ? TouchPhase.Began : f > frames ? TouchPhase.Ended : TouchPhase.Moved;
+                Vector2 lDelta = lPhase == TouchPhase.Moved ? lStep : Vector2.zero;
+                lTouches[i] = new Touch { fingerId = i, position = f > frames ? to[i] : from[i] + lStep * f, deltaPosition = lDelta, phase = lPhase };
+            }
+            SetTouches(lTouches);
+            Step();
+        }
     }
 
     public static void SetScreen(int width, int height)
@@ -188,7 +217,7 @@ public static class Engine
 
     /// <summary>
     /// The active scene tree (without HideInHierarchy objects), one line per active object, indented 2 spaces per depth:
-    /// name, then " : " and its shown components: Text "..", Image sprite=.. color=(r,g,b,a), RawImage, Button [(disabled)], Toggle on|off, InputField "..".
+    /// name, then " : " and its shown components: Text "..", Image sprite=.. color=(r,g,b,a), RawImage, Button [(disabled)], Toggle on|off, InputField "..", Camera position=(x,y,z) rotation=(euler angles).
     /// </summary>
     public static string Dump()
     {
@@ -233,6 +262,9 @@ public static class Engine
                 case InputField lInput:
                     lParts.Add("InputField " + Quote(lInput.text));
                     break;
+                case Camera _:
+                    lParts.Add("Camera position=" + FormatVector(pGO.mTransform.position) + " rotation=" + FormatVector(pGO.mTransform.eulerAngles));
+                    break;
             }
         }
         pSb.Append(' ', pDepth * 2).Append(pGO.mName);
@@ -248,6 +280,11 @@ public static class Engine
     }
 
     private static string Quote(string pText) => "\"" + (pText ?? "").Replace("\r", "").Replace("\n", "\\n") + "\"";
+
+    private static string FormatVector(Vector3 v)
+    {
+        return string.Format(CultureInfo.InvariantCulture, "({0:0.##},{1:0.##},{2:0.##})", v.x, v.y, v.z);
+    }
 
     private static string FormatColor(Color c)
     {

@@ -34,6 +34,8 @@ internal static class EngineState
     internal static readonly HashSet<KeyCode> KeysPressed = new HashSet<KeyCode>();
     internal static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
     internal static readonly HashSet<KeyCode> KeysHeld = new HashSet<KeyCode>();
+    internal static Touch[] Touches = new Touch[0];
+    internal static Touch[] TouchesNext = new Touch[0];
 
     internal static void Register(GameObject pGO)
     {
@@ -459,5 +461,6 @@ internal static class EngineState
         KeysPressed.Clear();
         KeysDown.Clear();
         KeysHeld.Clear();
+        Touches = TouchesNext = new Touch[0];
     }
 }
