@@ -13,6 +13,8 @@ public static class Program
             Console.Error.WriteLine("usage: Player <AppClass> [--config StreamingAssets/<file>.json] [--screen WxH]");
             return 1;
         }
+        // comme le lecteur Unity : le dossier courant est celui de l'application (chemins relatifs des données)
+        Environment.CurrentDirectory = Application.dataPath;
         for (int i = 1; i + 1 < pArgs.Length; i += 2)
         {
             if (pArgs[i] == "--config")

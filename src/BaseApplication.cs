@@ -89,7 +89,7 @@ public class BaseApplication : MonoBehaviour
         }
         if (!string.IsNullOrEmpty(mStyleFile))
         {
-            Style.LoadStyleFromModule(Path.Combine(Application.streamingAssetsPath, mStyleFile));
+            Style.LoadStyleFromModule(Path.Combine(Application.dataPath, mStyleFile));
         }
         DataManager.GetInstance().Reset();
         yield return lCoroutine.StartCoroutine(DataManager.GetInstance().Setup());

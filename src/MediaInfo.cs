@@ -1,13 +1,15 @@
-using System;
 using SimpleJSON;
 
 /// <summary>
-/// Média d'une fiche (élément de "medias").
+/// Média d'une fiche (élément de "medias" : {"url", "type", "credits"}).
 /// </summary>
 public class MediaInfo
 {
+    /// <summary>Nom ou url du fichier du média</summary>
+    public string Url { get; private set; }
+
     public MediaInfo(JSONNode pNode)
     {
-        throw new NotImplementedException();
+        Url = pNode[FicheServiceBaseData.Medias_URL.Value].Value;
     }
 }

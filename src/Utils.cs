@@ -77,17 +77,23 @@ public static class Utils
 
     #region Conversions
     /// <summary>Durée au format d'affichage (ex : 2h30) en minutes</summary>
-    /// <remarks>"2h30", "1h05", "2h", "45min", "1jour", "3 jours", "90" (minutes) ; 0 si illisible</remarks>
+    /// <remarks>"2h30", "1h05", "2h", "45min", "1jour", "3 jours", "90" (minutes) ; 0 si vide ;
+    /// FormatException si ce n'est pas une durée (ex : "4.5", "Boucle") : les listes trient alors en nombres</remarks>
     public static int StrDurationToMinutes(string pDuration)
     {
-        float lMinutes = 0;
-        foreach (Match lMatch in Regex.Matches((pDuration ?? "").ToLowerInvariant(), @"(\d+(?:[.,]\d+)?)\s*([a-zé]*)"))
+        string lDuration = (pDuration ?? "").ToLowerInvariant();
+        if (!Regex.IsMatch(lDuration, @"^(?:\s*(?>\d+)\s*[a-zé]*)*\s*$"))
+        {
+            throw new FormatException("Not a duration : " + pDuration);
+        }
+        int lMinutes = 0;
+        foreach (Match lMatch in Regex.Matches(lDuration, @"(\d+)\s*([a-zé]*)"))
         {
             string lUnit = lMatch.Groups[2].Value;
             int lFactor = lUnit.StartsWith("j") || lUnit.StartsWith("d") ? 1440 : (lUnit.StartsWith("h") ? 60 : 1);
-            lMinutes += float.Parse(lMatch.Groups[1].Value.Replace(',', '.'), CultureInfo.InvariantCulture) * lFactor;
+            lMinutes += int.Parse(lMatch.Groups[1].Value) * lFactor;
         }
-        return Mathf.RoundToInt(lMinutes);
+        return lMinutes;
     }
 
     /// <summary>Vecteur au format "(x,y,z,w)"</summary>

@@ -5,6 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Terrain et limites. Terrain : grille de config "map"."terrain" (heights[j][i] en mètres au point Lambert-93
 /// origin + (i, j) * cell_size), bilinéaire, prolongée par son bord ; plat à 0 sans grille. Unités monde.
+/// En mode Limits, le terrain est coupé au rectangle Lambert-93 des limites : plat à 0 au-dehors.
 /// </summary>
 public class WorldManager : MonoBehaviour, IWorldManager
 {
@@ -124,6 +125,10 @@ public class WorldManager : MonoBehaviour, IWorldManager
     /// <summary>Altitude en mètres au point Lambert-93 (x, y)</summary>
     private float HeightAt(double pX, double pY)
     {
+        if (mMode == LimitsMode.Limits && mLimits is TerrainBoundaries lLimits && (pX < lLimits.MinX || pX > lLimits.MaxX || pY < lLimits.MinY || pY > lLimits.MaxY))
+        {
+            return 0f;
+        }
         int lRows = mHeights.GetLength(0);
         int lCols = mHeights.GetLength(1);
         double lU = Math.Clamp((pX - mGridX) / mCellSize, 0, lCols - 1);

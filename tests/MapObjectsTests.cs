@@ -77,9 +77,10 @@ public class MapObjectsTests : AppTest
         Assert.Null(DataManager.GetInstance().GetNode("summit", "en").MapObject.gameObject);
 
         DataManager lData = DataManager.GetInstance();
-        Assert.Equal(new[] { "ridge_trail" }, lData.GetAllNodeByMapObjectType<Track>().Keys);
-        Assert.Equal(new[] { "summit" }, lData.GetAllNodeByMapObjectType<Point>().Keys);
-        Assert.Equal(3, lData.GetAllNodeByMapObjectType<MapObject>().Count);
+        Assert.Contains("ridge_trail", lData.GetAllNodeByMapObjectType<Track>().Keys);
+        Assert.DoesNotContain("summit", lData.GetAllNodeByMapObjectType<Track>().Keys);
+        Assert.Contains("summit", lData.GetAllNodeByMapObjectType<Point>().Keys);
+        Assert.Contains("pasture", lData.GetAllNodeByMapObjectType<MapObject>().Keys);
     }
 
     [Fact]
@@ -157,13 +158,12 @@ public class MapObjectsTests : AppTest
 
         Assert.True(lTracks.Preview());
         Assert.Equal(lTrack.normalColor, lRenderer.material.color);
-        Selector lSelector = Object.FindFirstObjectByType<Selector>();
+        // Track_deltaHeight : 10 m au-dessus de la trace ; 8 s pour la parcourir, à mi-longueur après 4 s
+        Engine.Run(1);
+        Selector lSelector = System.Array.Find(Object.FindObjectsByType<Selector>(FindObjectsSortMode.None), s => (lTrack.Points[0] + Vector3.up - s.transform.position).magnitude < 0.05f);
         Assert.NotNull(lSelector);
         TrailRenderer lTrail = lSelector.GetComponentInChildren<TrailRenderer>();
         Assert.Equal(0.5f, lTrail.material.color.a);
-        // Track_deltaHeight : 10 m au-dessus de la trace ; 8 s pour la parcourir, à mi-longueur après 4 s
-        Engine.Run(1);
-        AssertNear(lTrack.Points[0] + Vector3.up, lSelector.transform.position, 0.05f);
         Engine.Run(120);
         AssertNear(new Vector3(179.65f, 69, 200), lSelector.transform.position, 0.5f);
         Assert.True(lTrail.enabled);

@@ -34,6 +34,7 @@ public sealed class ServiceHost : IDisposable
         {
             { "feed", ServeFeed },
             { "weather", (c, p) => WeatherService.Serve(c, FeedDir) },
+            { "instant-system", (c, p) => InstantSystemService.Serve(c, p, FeedDir) },
         };
         Port = pPort;
         mListener.Prefixes.Add(BaseUrl);
@@ -109,7 +110,8 @@ public sealed class ServiceHost : IDisposable
         Console.WriteLine(pContext.Request.HttpMethod + " " + pContext.Request.RawUrl + " " + lStatus);
     }
 
-    /// <summary>GET /feed/&lt;relative path&gt; : the file under FeedDir</summary>
+    /// <summary>GET /feed/&lt;relative path&gt; : the file under FeedDir; in a JSON file the services' address 127.0.0.1:8765
+    /// (the transport API's URLs in the data) becomes this instance's</summary>
     private int ServeFeed(HttpListenerContext pContext, string pRelative)
     {
         string lFile = Path.GetFullPath(Path.Combine(FeedDir, pRelative));
@@ -117,7 +119,10 @@ public sealed class ServiceHost : IDisposable
         {
             return 404;
         }
-        return Send(pContext, File.ReadAllBytes(lFile), mTypes.TryGetValue(Path.GetExtension(lFile), out string lType) ? lType : "application/octet-stream");
+        byte[] lBody = Path.GetExtension(lFile) == ".json"
+            ? System.Text.Encoding.UTF8.GetBytes(File.ReadAllText(lFile).Replace("127.0.0.1:8765", "127.0.0.1:" + Port))
+            : File.ReadAllBytes(lFile);
+        return Send(pContext, lBody, mTypes.TryGetValue(Path.GetExtension(lFile), out string lType) ? lType : "application/octet-stream");
     }
 
     private static int Send(HttpListenerContext pContext, byte[] pBody, string pType)

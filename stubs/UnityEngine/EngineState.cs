@@ -408,16 +408,26 @@ internal static class EngineState
         return null;
     }
 
+    // A part "Name[i]" is only the i-th (from 0) active child of that name.
     private static GameObject Descend(GameObject pGO, string[] pParts, int pIndex)
     {
         if (pIndex == pParts.Length)
         {
             return pGO;
         }
+        string lName = pParts[pIndex];
+        int lOpen = lName.LastIndexOf('[');
+        int lRank = -1;
+        int lSeen = 0;
+        if (lOpen > 0 && lName.EndsWith("]") && int.TryParse(lName.Substring(lOpen + 1, lName.Length - lOpen - 2), out int lParsed))
+        {
+            lName = lName.Substring(0, lOpen);
+            lRank = lParsed;
+        }
         foreach (Transform lChild in pGO.mTransform.mChildren)
         {
             GameObject lGO = lChild.mGameObject;
-            if (lGO.mActiveSelf && lGO.mName == pParts[pIndex])
+            if (lGO.mActiveSelf && lGO.mName == lName && (lRank < 0 || lSeen++ == lRank))
             {
                 GameObject lFound = Descend(lGO, pParts, pIndex + 1);
                 if (lFound is not null)
