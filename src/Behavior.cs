@@ -2,13 +2,14 @@ using SimpleJSON;
 
 /// <summary>
 /// Comportement d'une donnée (noeud "behaviour") : templates et styles de ses menus, représentation sur la carte, modules.
-/// Clés : main, menu_item, style (style du menu, des items et de la représentation), world, functions, modules.
+/// Clés : main, menu_item, breadcrumb, style (style du menu, des items et de la représentation), world, functions, modules.
 /// </summary>
 public class Behavior
 {
     #region Consts
     private const string cMainKey = "main";
     private const string cMenuItemKey = "menu_item";
+    private const string cBreadcrumbKey = "breadcrumb";
     private const string cStyleKey = "style";
     private const string cWorldKey = "world";
     private const string cFunctionsKey = "functions";
@@ -22,6 +23,8 @@ public class Behavior
 
     #region Properties
     public string MenuItemTemplate { get; }
+    /// <summary>Template de l'élément du fil d'Ariane</summary>
+    public string BreadcrumbTemplate { get; }
     /// <summary>Style "style", lu à chaque accès (les styles des modules arrivent après), vide s'il n'existe pas</summary>
     public Style MenuItemStyle
     {
@@ -50,6 +53,7 @@ public class Behavior
         pNode = pNode ?? new JSONObject();
         MainTemplate = pNode[cMainKey].Value;
         MenuItemTemplate = pNode[cMenuItemKey].Value;
+        BreadcrumbTemplate = pNode[cBreadcrumbKey].Value;
         mStyleName = pNode[cStyleKey].Value;
         WorldNode = pNode[cWorldKey] != null ? pNode[cWorldKey] : null;
         FunctionsNode = GetNode(pNode, pOwner?.JSONNode, cFunctionsKey);

@@ -1,48 +1,63 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Module de la boussole dynamique.
+/// Module de la boussole dynamique : image placée par SetGeometry, tournée du cap de la caméra.
 /// </summary>
 public class DynamicCompassModule : MonoBehaviour, IModule
 {
-    /// <summary>Zone d'écran occupée par la boussole</summary>
+    #region Members
+    private RectTransform mCompass;
+    #endregion
+
+    /// <summary>Zone d'écran de la boussole (taille de référence de la vue, origine en bas à gauche)</summary>
     public void SetGeometry(Rect pRect)
     {
-        throw new NotImplementedException();
+        float lScale = DepartementalMenuManager.ScreenScale;
+        mCompass.anchorMin = mCompass.anchorMax = Vector2.zero;
+        mCompass.anchoredPosition = pRect.center * lScale;
+        mCompass.sizeDelta = pRect.size * lScale;
+    }
+
+    private void Update()
+    {
+        CameraManager lCamera = BaseApplication.GetInstance().CameraMgr;
+        if (lCamera != null)
+        {
+            mCompass.localEulerAngles = new Vector3(0, 0, lCamera.transform.eulerAngles.y);
+        }
     }
 
     #region IModule
     public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
-        throw new NotImplementedException();
+        GameObject lView = Instantiate(Resources.Load<GameObject>("DynamicCompass"), transform);
+        mCompass = (RectTransform)lView.transform.Find("Compass");
+        yield break;
     }
 
     public void Activate()
     {
-        throw new NotImplementedException();
+        mCompass.gameObject.SetActive(true);
     }
 
     public void Deactivate()
     {
-        throw new NotImplementedException();
+        mCompass.gameObject.SetActive(false);
     }
 
     public bool SetMode(int pMode)
     {
-        throw new NotImplementedException();
+        return false;
     }
 
     public void UpdateLanguage()
     {
-        throw new NotImplementedException();
     }
 
     public void UpdateModule()
     {
-        throw new NotImplementedException();
     }
     #endregion
 }

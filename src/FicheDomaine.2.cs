@@ -1,15 +1,203 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using SimpleJSON;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Fiche d'un domaine skiable.
+/// Fiche d'un domaine skiable : nom, commune, altitudes, kilomètres de pistes, description, activités, première photo,
+/// et ses enfants (liste et carte) que les activités filtrent. Place le bouton d'accueil (FakeHomeButton).
 /// Le fichier FicheDomaine.cs du premier commit ne contient que FicheDomaineStyle et FicheDomaineData.
 /// </summary>
-public class FicheDomaine : MonoBehaviour
+public class FicheDomaine : MonoBehaviour, IMenu<FicheDomaineStyle, FicheDomaineData>
 {
-    /// <summary>Réinitialise les filtres de la fiche</summary>
+    #region Members
+    /// <summary>Activité filtrée par domaine (url), gardée au retour d'un enfant</summary>
+    private static readonly Dictionary<string, string> mFilters = new Dictionary<string, string>();
+    /// <summary>Item de la liste pour chaque enfant</summary>
+    private readonly Dictionary<DataNode, IMenu<InfosEnum, InfosEnum>> mItems = new Dictionary<DataNode, IMenu<InfosEnum, InfosEnum>>();
+    #endregion
+
+    #region IMenu
+    public DataNode CurrentData { get; set; }
+    public RectTransform RectTr { get; private set; }
+    public bool IsPopup { get { return false; } }
+    public bool IsSelected { get; set; }
+
+    public void Init(DataNode pData, Transform pParent, Style pStyle)
+    {
+        CurrentData = pData;
+        RectTr = GetComponent<RectTransform>();
+        RectTr.SetParent(pParent);
+        RectTr.offsetMin = RectTr.offsetMax = Vector2.zero;
+        RectTr.localScale = Vector3.one;
+
+        // Textes
+        JSONNode lContent = CurrentData.ContentNode;
+        CultureInfo lCulture = CultureInfo.GetCultureInfo(LanguageManager.CurrentLanguage);
+        SetText("Title", CurrentData.Name);
+        SetText("City", lContent[FicheDomaineData.city.Value]);
+        SetText("Altitudes", lContent[FicheDomaineData.altMin.Value] + " m - " + lContent[FicheDomaineData.altMax.Value] + " m");
+        SetText("Description", lContent[FicheDomaineData.description.Value]);
+        SetText("Slopes", GetSlopeDistance().ToString("0.#", lCulture) + " km");
+
+        // Première photo
+        Image lPhoto = transform.Find("Photo").GetComponent<Image>();
+        lPhoto.sprite = MediaManager.GetInstance().GetSprite(lContent[FicheDomaineData.Medias.Value][0][FicheDomaineData.Medias_URL.Value], FilterMode.Trilinear, TextureWrapMode.Clamp);
+        lPhoto.gameObject.SetActive(lPhoto.sprite != null);
+
+        // Activités : chaque entrée filtre les enfants
+        string[] lActivities = GetActivities(CurrentData);
+        ActiviteBloc lBloc = GetComponentInChildren<ActiviteBloc>();
+        lBloc.setActivite(lActivities);
+        for (int i = 0; i < lActivities.Length; i++)
+        {
+            string lActivity = lActivities[i];
+            lBloc.activiteEntries.transform.GetChild(i).GetComponent<Button>().onClick.AddListener(() => OnActivityClick(lActivity));
+        }
+
+        // Enfants : liste et carte
+        Transform lList = transform.Find("Children");
+        foreach (DataNode lChild in CurrentData.Children)
+        {
+            GameObject lGO;
+            IMenu<InfosEnum, InfosEnum> lItem = (IMenu<InfosEnum, InfosEnum>)Utils.CreateObjectWithInterface(lChild.Behaviour.MenuItemTemplate, typeof(IMenu<InfosEnum, InfosEnum>), out lGO);
+            if (lItem != null)
+            {
+                lItem.Init(lChild, lList, lChild.Behaviour.MenuItemStyle);
+                lItem.RectTr.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 60);
+                mItems.Add(lChild, lItem);
+            }
+        }
+        BaseApplication.GetInstance().Disp3D.AddGroup(CurrentData.Url, CurrentData.Children);
+        ApplyFilter();
+
+        // Bouton d'accueil (un second se détruit)
+        GameObject lHome = new GameObject("HomeButton");
+        lHome.AddComponent<RectTransform>();
+        lHome.AddComponent<FakeHomeButton>().Init(this);
+        CoroutineObject.GetInstance().StartCoroutine(WatchHomeButton(lHome, CurrentData.Url));
+    }
+
+    public IEnumerator OnOpen()
+    {
+        yield break;
+    }
+
+    /// <summary>Le filtre reste (liste et carte) pour le retour d'un enfant</summary>
+    public IEnumerator OnClose()
+    {
+        BaseApplication.GetInstance().Disp3D.RemoveGroup(CurrentData.Url, CurrentData.Children);
+        Destroy(gameObject);
+        yield return null;
+    }
+
+    public void Select(DataNode pNode)
+    {
+    }
+
+    public void Deselect(DataNode pNode)
+    {
+    }
+    #endregion
+
+    /// <summary>Réinitialise les filtres de la fiche : tous les enfants sont montrés</summary>
     public void ResetFilters()
     {
-        throw new NotImplementedException();
+        mFilters.Remove(CurrentData.Url);
+        ApplyFilter();
     }
+
+    #region Private methods
+    /// <summary>Filtre sur l'activité, ou l'enlève si c'était déjà celle-ci</summary>
+    private void OnActivityClick(string pActivity)
+    {
+        string lCurrent;
+        if (mFilters.TryGetValue(CurrentData.Url, out lCurrent) && lCurrent == pActivity)
+        {
+            ResetFilters();
+            return;
+        }
+        mFilters[CurrentData.Url] = pActivity;
+        ApplyFilter();
+    }
+
+    /// <summary>Montre dans la liste et sur la carte les enfants de l'activité filtrée, ou tous</summary>
+    private void ApplyFilter()
+    {
+        string lActivity;
+        mFilters.TryGetValue(CurrentData.Url, out lActivity);
+        List<DataNode> lShown = new List<DataNode>();
+        List<DataNode> lHidden = new List<DataNode>();
+        foreach (DataNode lChild in CurrentData.Children)
+        {
+            bool lVisible = lActivity == null || Array.IndexOf(GetActivities(lChild), lActivity) >= 0;
+            (lVisible ? lShown : lHidden).Add(lChild);
+            if (mItems.ContainsKey(lChild))
+            {
+                mItems[lChild].RectTr.gameObject.SetActive(lVisible);
+            }
+        }
+        BaseApplication.GetInstance().Disp3D.ShowData(lShown, CurrentData.Url);
+        BaseApplication.GetInstance().Disp3D.HideData(lHidden, CurrentData.Url);
+    }
+
+    /// <summary>slope_distance, sinon la somme des longueurs des traces des enfants (km)</summary>
+    private float GetSlopeDistance()
+    {
+        JSONNode lGiven = CurrentData.ContentNode[FicheDomaineData.slope_distance.Value];
+        if (!string.IsNullOrEmpty(lGiven.Value))
+        {
+            return lGiven.AsFloat;
+        }
+        float lDistance = 0;
+        foreach (DataNode lChild in CurrentData.Children)
+        {
+            if (lChild.MapObject is Track lTrack)
+            {
+                lDistance += lTrack.Distance;
+            }
+        }
+        return lDistance;
+    }
+
+    /// <summary>
+    /// Détruit le bouton d'accueil quand la navigation sort du domaine : il ne sait revenir que de la fiche ou d'un enfant
+    /// (ailleurs, il couperait le toucher et le raycaster sans les rendre)
+    /// </summary>
+    private static IEnumerator WatchHomeButton(GameObject pButton, string pUrl)
+    {
+        MenuManager lMgr = BaseApplication.GetInstance().MenuMgr;
+        while (pButton != null && lMgr.CurrentUrl != pUrl)
+        {
+            yield return null;
+        }
+        while (pButton != null && (lMgr.CurrentUrl + "/").StartsWith(pUrl + "/"))
+        {
+            yield return null;
+        }
+        if (pButton != null)
+        {
+            Destroy(pButton);
+        }
+    }
+
+    private static string[] GetActivities(DataNode pNode)
+    {
+        JSONNode lNode = pNode.ContentNode[FicheDomaineData.activities.Value];
+        string[] lActivities = new string[lNode.Count];
+        for (int i = 0; i < lNode.Count; i++)
+        {
+            lActivities[i] = lNode[i].Value;
+        }
+        return lActivities;
+    }
+
+    private void SetText(string pPath, string pText)
+    {
+        transform.Find(pPath).GetComponent<Text>().text = pText;
+    }
+    #endregion
 }

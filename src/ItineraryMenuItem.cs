@@ -1,23 +1,34 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Item de la liste des itinéraires trouvés.
+/// Item de la liste des itinéraires trouvés : heures de départ et d'arrivée, durée, distance et lignes de bus ;
+/// le fond prend la couleur de la mobilité (style "AlbatreMenu") quand il est sélectionné.
 /// </summary>
 public class ItineraryMenuItem : MonoBehaviour
 {
     public void Init(MobilityModule.Itinerary pItinerary)
     {
-        throw new NotImplementedException();
+        transform.Find("Times").GetComponent<Text>().text = pItinerary.DepartureTime.ToString("HH:mm") + " → " + pItinerary.ArrivalTime.ToString("HH:mm");
+        transform.Find("Duration").GetComponent<Text>().text = Utils.SecondsToDisplayMinutes((int)pItinerary.TotalTime.TotalSeconds);
+        string lDetails = (pItinerary.Distance / 1000f).ToString("0.0") + " km";
+        for (int i = 0; i < pItinerary.Legs.Count; i++)
+        {
+            if (pItinerary.Legs[i]["line"] != null)
+            {
+                lDetails += "\nBus " + pItinerary.Legs[i]["line"].Value + " : " + pItinerary.Legs[i]["from"].Value + " → " + pItinerary.Legs[i]["to"].Value;
+            }
+        }
+        transform.Find("Details").GetComponent<Text>().text = lDetails;
     }
 
     public void Select()
     {
-        throw new NotImplementedException();
+        GetComponent<Image>().color = Style.GetStyle("AlbatreMenu").GetColor(AlbatreMenuStyle.MobiliteColor);
     }
 
     public void Unselect()
     {
-        throw new NotImplementedException();
+        GetComponent<Image>().color = Color.white;
     }
 }

@@ -35,6 +35,8 @@ public sealed class ServiceHost : IDisposable
             { "feed", ServeFeed },
             { "weather", (c, p) => WeatherService.Serve(c, FeedDir) },
             { "instant-system", (c, p) => InstantSystemService.Serve(c, p, FeedDir) },
+            { "addresses", (c, p) => AddressService.Serve(c, FeedDir) },
+            { "journeys", (c, p) => JourneyService.Serve(c, FeedDir) },
         };
         Port = pPort;
         mListener.Prefixes.Add(BaseUrl);

@@ -248,7 +248,8 @@ public static class Engine
                     lParts.Add("Text " + Quote(lText.text));
                     break;
                 case Image lImage:
-                    lParts.Add("Image sprite=" + (lImage.sprite != null ? lImage.sprite.name : "none") + " color=" + FormatColor(lImage.color));
+                    lParts.Add("Image sprite=" + (lImage.sprite != null ? lImage.sprite.name : "none") + " color=" + FormatColor(lImage.color)
+                        + (pGO.mTransform.localEulerAngles.z != 0 ? " rotation=" + pGO.mTransform.localEulerAngles.z.ToString("0.##", CultureInfo.InvariantCulture) : ""));
                     break;
                 case RawImage _:
                     lParts.Add("RawImage");

@@ -25,6 +25,10 @@ public struct Rect : IEquatable<Rect>
     public float xMax { get => Math.Max(x, x + width); set { width = value - x; } }
     public float yMax { get => Math.Max(y, y + height); set { height = value - y; } }
 
+    // As Unity: the minimum edges inside, the maximum ones outside
+    public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+    public bool Contains(Vector3 point) => Contains(new Vector2(point.x, point.y));
+
     public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
     public static bool operator !=(Rect a, Rect b) => !(a == b);
 

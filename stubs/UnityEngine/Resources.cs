@@ -71,7 +71,7 @@ public static class Resources
 }
 
 /// <summary>
-/// The prefab text format: '#' comments; one line per object: `path : Component ... [field=path|value] [size=W,H] [inactive]`;
+/// The prefab text format: '#' comments; one line per object: `path : Component ... [field=path|value|path,path...] [size=W,H] [inactive]`;
 /// `/` is the root; parents are made on the fly; every object gets a RectTransform filling its parent unless size= is given.
 /// </summary>
 internal static class PrefabReader
@@ -249,28 +249,20 @@ internal static class PrefabReader
         }
         Type lMemberType = lField != null ? lField.FieldType : lProperty.PropertyType;
         object lValue;
-        if (typeof(Object).IsAssignableFrom(lMemberType) || lMemberType.IsInterface)
+        if (lMemberType.IsArray && typeof(Object).IsAssignableFrom(lMemberType.GetElementType()))
         {
-            if (!pObjects.TryGetValue(Normalize(pValue), out GameObject lTarget))
+            // an array of objects: their paths separated by commas
+            string[] lPaths = pValue.Split(',');
+            Array lArray = Array.CreateInstance(lMemberType.GetElementType(), lPaths.Length);
+            for (int i = 0; i < lPaths.Length; i++)
             {
-                throw Error(pFile, pLine, "no object at path '" + pValue + "' for " + lType.Name + "." + pMember);
+                lArray.SetValue(ObjectAt(lMemberType.GetElementType(), lPaths[i], pObjects, pFile, pLine, lType.Name + "." + pMember), i);
             }
-            if (lMemberType == typeof(GameObject))
-            {
-                lValue = lTarget;
-            }
-            else if (lMemberType.IsInstanceOfType(lTarget.transform))
-            {
-                lValue = lTarget.transform;
-            }
-            else
-            {
-                lValue = lTarget.GetComponent(lMemberType);
-            }
-            if (lValue == null)
-            {
-                throw Error(pFile, pLine, "no " + lMemberType.Name + " at '" + pValue + "' for " + lType.Name + "." + pMember);
-            }
+            lValue = lArray;
+        }
+        else if (typeof(Object).IsAssignableFrom(lMemberType) || lMemberType.IsInterface)
+        {
+            lValue = ObjectAt(lMemberType, pValue, pObjects, pFile, pLine, lType.Name + "." + pMember);
         }
         else
         {
@@ -291,6 +283,21 @@ internal static class PrefabReader
         {
             lProperty.SetValue(pComponent, lValue);
         }
+    }
+
+    /// <summary>The object at the path: its GameObject, its Transform or its component of type pType</summary>
+    private static object ObjectAt(Type pType, string pPath, Dictionary<string, GameObject> pObjects, string pFile, int pLine, string pMember)
+    {
+        if (!pObjects.TryGetValue(Normalize(pPath), out GameObject lTarget))
+        {
+            throw Error(pFile, pLine, "no object at path '" + pPath + "' for " + pMember);
+        }
+        object lValue = pType == typeof(GameObject) ? lTarget : pType.IsInstanceOfType(lTarget.transform) ? lTarget.transform : lTarget.GetComponent(pType);
+        if (lValue == null)
+        {
+            throw Error(pFile, pLine, "no " + pType.Name + " at '" + pPath + "' for " + pMember);
+        }
+        return lValue;
     }
 
     private static float ParseFloat(string pText, string pFile, int pLine)

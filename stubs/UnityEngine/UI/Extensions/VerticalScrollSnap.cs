@@ -5,6 +5,22 @@ public class VerticalScrollSnap : MonoBehaviour
 {
     private int mCurrentPage;
 
+    // The package's optional paging buttons, bound on Awake: a click goes to the next or previous page
+    public GameObject NextButton;
+    public GameObject PrevButton;
+
+    private void Awake()
+    {
+        if (NextButton)
+        {
+            NextButton.GetComponent<Button>().onClick.AddListener(() => GoToScreen(mCurrentPage + 1));
+        }
+        if (PrevButton)
+        {
+            PrevButton.GetComponent<Button>().onClick.AddListener(() => GoToScreen(mCurrentPage - 1));
+        }
+    }
+
     // The real setter is internal (see GAPS E3); setting it does not move the content, as in the package
     public int CurrentPage
     {
