@@ -4,10 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Module de téléchargement des données d'une fiche (vers le téléphone du visiteur) : tant qu'une fiche est ouverte, les
-/// boutons "DownloadButtons" sur le canvas principal. Le bouton de téléchargement (si la fiche a un "gpx", à défaut un "pdf")
-/// affiche le QR code de son url ; le bouton "y aller" (si la fiche est sur la carte et le module de mobilité actif) ouvre
-/// la recherche d'itinéraire de la borne à la fiche.
+/// Module de téléchargement : pour la fiche ouverte, "Download" montre le QR code de son "gpx" (sinon "pdf"), "GoThere" (fiche
+/// sur la carte) ouvre la recherche d'itinéraire de la borne à elle.
 /// </summary>
 public class DownloadModule : MonoBehaviour, IModule
 {
@@ -20,26 +18,29 @@ public class DownloadModule : MonoBehaviour, IModule
     {
         UnsetData(mNode);
         string lUrl = pNode.ContentNode["gpx"] != null ? pNode.ContentNode["gpx"] : pNode.ContentNode["pdf"];
-        bool lGoThere = (pNode.MapObject is Point || pNode.MapObject is Track) && BaseApplication.GetModule(out MobilityModule lMobility);
+        MobilityModule lMobility;
+        bool lGoThere = (pNode.MapObject is Point || pNode.MapObject is Track) && BaseApplication.GetModule(out lMobility);
         if (lUrl == null && !lGoThere)
         {
             return;
         }
         mNode = pNode;
         mButtons = Instantiate(Resources.Load<GameObject>("DownloadButtons"), BaseApplication.GetInstance().MainCanvas.transform);
-
         Transform lDownload = mButtons.transform.Find("Download");
-        lDownload.gameObject.SetActive(lUrl != null);
         GameObject lQR = lDownload.Find("QR").gameObject;
-        if (lUrl != null)
-        {
-            lQR.GetComponent<Image>().sprite = Utils.StringToQRCode(lUrl, Color.white, Color.black, 256);
-        }
+        lDownload.gameObject.SetActive(lUrl != null);
         lDownload.GetComponent<Button>().onClick.AddListener(() => lQR.SetActive(!lQR.activeSelf));
+        lQR.GetComponent<Image>().sprite = lUrl != null ? Utils.StringToQRCode(lUrl, Color.white, Color.black, 256) : null;
 
         Transform lGo = mButtons.transform.Find("GoThere");
         lGo.gameObject.SetActive(lGoThere);
-        lGo.GetComponent<Button>().onClick.AddListener(GoThere);
+        lGo.GetComponent<Button>().onClick.AddListener(() =>
+        {
+            BaseApplication.GetModule(out lMobility);
+            lMobility.Activate();
+            lMobility.Search.SetDestinationFromNode(pNode);
+            lMobility.Search.SetDepartureFromTable();
+        });
     }
 
     public void UnsetData(DataNode pNode)
@@ -49,16 +50,6 @@ public class DownloadModule : MonoBehaviour, IModule
             Destroy(mButtons);
             mNode = null;
         }
-    }
-
-    /// <summary>La recherche d'itinéraire, de la borne à la fiche</summary>
-    private void GoThere()
-    {
-        MobilityModule lMobility;
-        BaseApplication.GetModule(out lMobility);
-        lMobility.Activate();
-        lMobility.Search.SetDestinationFromNode(mNode);
-        lMobility.Search.SetDepartureFromTable();
     }
 
     #region IModule

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Item de la liste des itinéraires trouvés : heures de départ et d'arrivée, durée, distance et lignes de bus ;
-/// le fond prend la couleur de la mobilité (style "AlbatreMenu") quand il est sélectionné.
+/// Item de la liste des itinéraires trouvés : heures de départ et d'arrivée, durée, lignes de bus ; sélectionné, il prend
+/// la couleur de la mobilité (style "AlbatreMenu").
 /// </summary>
 public class ItineraryMenuItem : MonoBehaviour
 {
@@ -11,15 +11,15 @@ public class ItineraryMenuItem : MonoBehaviour
     {
         transform.Find("Times").GetComponent<Text>().text = pItinerary.DepartureTime.ToString("HH:mm") + " → " + pItinerary.ArrivalTime.ToString("HH:mm");
         transform.Find("Duration").GetComponent<Text>().text = Utils.SecondsToDisplayMinutes((int)pItinerary.TotalTime.TotalSeconds);
-        string lDetails = (pItinerary.Distance / 1000f).ToString("0.0") + " km";
+        string lLines = "";
         for (int i = 0; i < pItinerary.Legs.Count; i++)
         {
             if (pItinerary.Legs[i]["line"] != null)
             {
-                lDetails += "\nBus " + pItinerary.Legs[i]["line"].Value + " : " + pItinerary.Legs[i]["from"].Value + " → " + pItinerary.Legs[i]["to"].Value;
+                lLines += "Bus " + pItinerary.Legs[i]["line"].Value + " : " + pItinerary.Legs[i]["from"].Value + " → " + pItinerary.Legs[i]["to"].Value + "\n";
             }
         }
-        transform.Find("Details").GetComponent<Text>().text = lDetails;
+        transform.Find("Lines").GetComponent<Text>().text = lLines.Trim();
     }
 
     public void Select()

@@ -8,16 +8,15 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>
-/// Module de recherche d'itinéraires : ouvre le panneau de recherche (WelvavioItinerarySearch) sur le canvas principal pour
-/// la donnée "/mobility", demande les itinéraires au service de calcul (config "other" / "journey_url") et ouvre les résultats.
+/// Module de recherche d'itinéraires : panneaux de recherche (donnée "/mobility") et de résultats, en bas du canvas principal ;
+/// calcul par le service (config "other" / "journey_url").
 /// </summary>
 public class MobilityModule : MonoBehaviour, IModule
 {
     #region Nested types
-    /// <summary>Un itinéraire trouvé : ses tronçons (noeuds "legs" du service) et leurs traces sur la carte</summary>
+    /// <summary>Un itinéraire trouvé : ses tronçons (mode, departure, arrival, points [[lat, lon]...], line, from, to), leurs traces</summary>
     public class Itinerary
     {
-        /// <summary>Modes de transport</summary>
         public enum Mode
         {
             BUS,
@@ -27,26 +26,20 @@ public class MobilityModule : MonoBehaviour, IModule
             RIDESHARING
         }
 
-        private readonly List<Track> mTracks = new List<Track>();
+        private readonly List<GameObject> mTracks = new List<GameObject>();
 
-        /// <summary>Modes des tronçons autres que la marche, WALK s'il n'y en a pas</summary>
-        public List<Mode> Modes { get; private set; }
-        public TimeSpan TotalTime { get; private set; }
+        /// <summary>Modes des tronçons hors marche, WALK s'il n'y en a pas</summary>
+        public List<Mode> Modes { get; } = new List<Mode>();
+        public TimeSpan TotalTime { get { return ArrivalTime - DepartureTime; } }
         public DateTime DepartureTime { get; private set; }
         public DateTime ArrivalTime { get; private set; }
-        /// <summary>Distance parcourue (m)</summary>
-        public float Distance { get; private set; }
-        /// <summary>Tronçons : mode, line, from, to, departure, arrival, points [[lat, lon], ...]</summary>
         public JSONNode Legs { get; private set; }
 
         public Itinerary(JSONNode pNode)
         {
-            DepartureTime = DateTime.Parse(pNode["departure"], CultureInfo.InvariantCulture);
-            ArrivalTime = DateTime.Parse(pNode["arrival"], CultureInfo.InvariantCulture);
-            TotalTime = ArrivalTime - DepartureTime;
-            Distance = pNode["distance"].AsFloat;
             Legs = pNode["legs"];
-            Modes = new List<Mode>();
+            DepartureTime = DateTime.Parse(Legs[0]["departure"], CultureInfo.InvariantCulture);
+            ArrivalTime = DateTime.Parse(Legs[Legs.Count - 1]["arrival"], CultureInfo.InvariantCulture);
             for (int i = 0; i < Legs.Count; i++)
             {
                 Mode lMode = (Mode)Enum.Parse(typeof(Mode), Legs[i]["mode"]);
@@ -63,81 +56,53 @@ public class MobilityModule : MonoBehaviour, IModule
 
         public void Show()
         {
-            SetVisible(true);
+            mTracks.ForEach(t => t.SetActive(true));
         }
 
         public void Hide()
         {
-            SetVisible(false);
+            mTracks.ForEach(t => t.SetActive(false));
         }
 
-        /// <summary>Une trace cachée par tronçon (coordonnées WGS84 du service en Lambert-93)</summary>
+        /// <summary>Une trace cachée "Leg &lt;mode&gt; &lt;ligne&gt;" par tronçon</summary>
         public void CreateTracks()
         {
             for (int i = 0; i < Legs.Count; i++)
             {
-                JSONNode lPoints = Legs[i]["points"];
                 JSONNode lCoords = new JSONArray();
-                for (int p = 0; p < lPoints.Count; p++)
+                for (int p = 0; p < Legs[i]["points"].Count; p++)
                 {
-                    GPSCoords lL93 = Conversion.WGS84ToLambert93(new GPSCoords(lPoints[p][1].AsFloat, lPoints[p][0].AsFloat));
-                    JSONNode lPoint = new JSONArray();
-                    lPoint.Add(lL93.longitude);
-                    lPoint.Add(lL93.latitude);
-                    lCoords.Add(lPoint);
+                    GPSCoords lL93 = Conversion.WGS84ToLambert93(new GPSCoords(Legs[i]["points"][p][1].AsFloat, Legs[i]["points"][p][0].AsFloat));
+                    lCoords.Add(JSON.Parse("[" + lL93.longitude.ToString(CultureInfo.InvariantCulture) + "," + lL93.latitude.ToString(CultureInfo.InvariantCulture) + "]"));
                 }
-                JSONNode lNode = JSON.Parse("{\"behaviour\": {\"style\": \"AlbatreMenu\", \"world\": {\"geometry\": {\"type\": \"LineString\"}}}, \"modules\": {\"selectable\": false}}");
-                lNode["behaviour"]["world"]["geometry"]["coordinates"] = lCoords;
+                JSONNode lNode = JSON.Parse("{\"behaviour\": {\"style\": \"AlbatreMenu\", \"world\": {\"geometry\": {\"type\": \"LineString\", \"coordinates\": " + lCoords.ToString() + "}}}, \"modules\": {\"selectable\": false}}");
                 string lName = ("Leg " + Legs[i]["mode"].Value + " " + Legs[i]["line"].Value).Trim();
                 DataNode lData = new DataNode(lName, "", lNode, lName, "");
-                Track lTrack = (Track)MapObject.CreateMapObject(lData.Behaviour.WorldNode, lData, lData.Behaviour.WorldStyle);
-                lTrack.CreateGameObject(null).SetActive(false);
+                GameObject lTrack = MapObject.CreateMapObject(lData.Behaviour.WorldNode, lData, lData.Behaviour.WorldStyle).CreateGameObject(null);
+                lTrack.SetActive(false);
                 mTracks.Add(lTrack);
             }
         }
 
         public void Destroy()
         {
-            foreach (Track lTrack in mTracks)
-            {
-                UnityEngine.Object.Destroy(lTrack.gameObject);
-            }
+            mTracks.ForEach(UnityEngine.Object.Destroy);
             mTracks.Clear();
-        }
-
-        private void SetVisible(bool pVisible)
-        {
-            foreach (Track lTrack in mTracks)
-            {
-                lTrack.gameObject.SetActive(pVisible);
-            }
         }
     }
 
     /// <summary>Départ et arrivée d'une recherche</summary>
     public class ResearchInfo
     {
-        public SearchAdressInfo From { get; private set; }
-        public SearchAdressInfo To { get; private set; }
-
-        public ResearchInfo(SearchAdressInfo pFrom, SearchAdressInfo pTo)
-        {
-            From = pFrom;
-            To = pTo;
-        }
+        public SearchAdressInfo From { get; set; }
+        public SearchAdressInfo To { get; set; }
     }
-    #endregion
-
-    #region Consts
-    private const string cMobilityUrl = "/mobility";
-    private const string cQuery = "?from={0},{1}&to={2},{3}&date={4:yyyy-MM-dd}&time={5:00}:{6:00}&arrival={7}";
     #endregion
 
     #region Members
     private WelvavioItineraryResults mResults;
     #endregion
 
-    #region Properties
     /// <summary>Panneau de recherche, null tant que le canvas principal n'existe pas</summary>
     public WelvavioItinerarySearch Search { get; private set; }
 
@@ -146,24 +111,23 @@ public class MobilityModule : MonoBehaviour, IModule
 
     /// <summary>Dernière recherche, null si aucune</summary>
     public ResearchInfo LastResearchInfo { get; private set; }
-    #endregion
 
-    /// <summary>Demande les itinéraires de pFrom à pTo partant (arrivant si pIsArrivalTime) à la date et l'heure données</summary>
+    /// <summary>Demande les itinéraires partant (arrivant si pIsArrivalTime) à la date et l'heure données</summary>
     public void CalculateItinerary(SearchAdressInfo pFrom, SearchAdressInfo pTo, DateTime pDate, int pHour, int pMinutes, bool pIsArrivalTime)
     {
         CloseResults();
-        StartCoroutine(Calculate(pFrom, pTo, Config.Root["other"]["journey_url"] + string.Format(CultureInfo.InvariantCulture, cQuery,
+        StartCoroutine(Calculate(pFrom, pTo, Config.Root["other"]["journey_url"] + string.Format(CultureInfo.InvariantCulture, "?from={0},{1}&to={2},{3}&date={4:yyyy-MM-dd}&time={5:00}:{6:00}&arrival={7}",
             pFrom.GpsCoord.x, pFrom.GpsCoord.y, pTo.GpsCoord.x, pTo.GpsCoord.y, pDate, pHour, pMinutes, pIsArrivalTime ? "true" : "false")));
     }
 
     #region IModule
     public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
-        StartCoroutine(OpenSearch(pStyle, pNodes.Find(n => n.Url.StartsWith(cMobilityUrl))));
+        StartCoroutine(OpenSearch(pStyle, pNodes.Find(n => n.Url.StartsWith("/mobility"))));
         yield break;
     }
 
-    /// <summary>Ferme les résultats et rouvre la recherche, modifiable</summary>
+    /// <summary>Ferme les résultats, rouvre la recherche modifiable</summary>
     public void Activate()
     {
         CloseResults();
@@ -191,7 +155,6 @@ public class MobilityModule : MonoBehaviour, IModule
     #endregion
 
     #region Private methods
-    /// <summary>Le panneau de recherche, sur la moitié basse du canvas principal dès qu'il existe</summary>
     private IEnumerator OpenSearch(Style pStyle, DataNode pNode)
     {
         while (BaseApplication.GetInstance().MainCanvas == null)
@@ -227,7 +190,7 @@ public class MobilityModule : MonoBehaviour, IModule
                 LastResearch.Add(new Itinerary(lJourneys[i]));
             }
         }
-        LastResearchInfo = new ResearchInfo(pFrom, pTo);
+        LastResearchInfo = new ResearchInfo { From = pFrom, To = pTo };
         Search.OnResult();
         Search.gameObject.SetActive(false);
         mResults = CreatePanel("WelvavioItineraryResults").GetComponent<WelvavioItineraryResults>();

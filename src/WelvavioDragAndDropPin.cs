@@ -2,9 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Epingle à déplacer sur la carte pour choisir un point : un objet du monde (du nom de ce composant), posé au départ sur
-/// la borne ; un doigt posé dans la vue de la carte à moins de cPickRadius pixels de l'épingle la déplace sur le sol (la carte
-/// ne bouge pas) et, levé, la pose (OnPositionSet).
+/// Epingle (objet du monde de ce nom, d'abord sur la borne) : un doigt posé dans la vue de la carte près d'elle la déplace
+/// sur le sol, la carte immobile, et levé la pose (OnPositionSet).
 /// </summary>
 public class WelvavioDragAndDropPin : MonoBehaviour
 {
@@ -25,36 +24,29 @@ public class WelvavioDragAndDropPin : MonoBehaviour
 
     public void SetWorldPosition(Vector3 pPosition)
     {
-        Pin().transform.position = pPosition;
+        mPin.transform.position = pPosition;
     }
 
     public void SetVisibilityOnMap(bool pVisible)
     {
-        Pin().SetActive(pVisible);
+        mPin.SetActive(pVisible);
     }
 
     #region Private methods
-    private GameObject Pin()
+    private void Awake()
     {
-        if (mPin == null)
-        {
-            BaseApplication lApp = BaseApplication.GetInstance();
-            Vector3 lKiosk = lApp.CoordSystem.GPSToWorld(Config.Other.TabCoord);
-            lKiosk.y = lApp.WorldMng.GetTerrainAltitudeUnder(lKiosk);
-            mPin = new GameObject(name);
-            mPin.transform.position = lKiosk;
-        }
-        return mPin;
+        Vector3 lKiosk = BaseApplication.GetInstance().CoordSystem.GPSToWorld(Config.Other.TabCoord);
+        mPin = new GameObject(name);
+        mPin.transform.position = new Vector3(lKiosk.x, BaseApplication.GetInstance().WorldMng.GetTerrainAltitudeUnder(lKiosk), lKiosk.z);
     }
 
     private void Update()
     {
         CameraManager lCamera = BaseApplication.GetInstance().CameraMgr;
-        GameObject lPin = Pin();
         foreach (Touch lTouch in Input.touches)
         {
-            if (lTouch.phase == TouchPhase.Began && mFinger < 0 && Activate && lPin.activeSelf && lCamera.GetCamera().pixelRect.Contains(lTouch.position)
-                && Vector2.Distance(lTouch.position, lCamera.GetCamera().WorldToScreenPoint(lPin.transform.position)) < cPickRadius)
+            if (lTouch.phase == TouchPhase.Began && mFinger < 0 && Activate && mPin.activeSelf && lCamera.GetCamera().pixelRect.Contains(lTouch.position)
+                && Vector2.Distance(lTouch.position, lCamera.GetCamera().WorldToScreenPoint(mPin.transform.position)) < cPickRadius)
             {
                 mFinger = lTouch.fingerId;
                 TouchManager.Instance.Deactivate();
@@ -66,23 +58,20 @@ public class WelvavioDragAndDropPin : MonoBehaviour
             Vector3 lGround;
             if (BaseApplication.GetInstance().WorldMng.RaycastOnTerrain(lCamera.ScreenPointToRay(lTouch.position), out lGround))
             {
-                lPin.transform.position = lGround;
+                mPin.transform.position = lGround;
             }
             if (lTouch.phase == TouchPhase.Ended)
             {
                 mFinger = -1;
                 TouchManager.Instance.Activate();
-                OnPositionSet?.Invoke(lPin.transform.position);
+                OnPositionSet?.Invoke(mPin.transform.position);
             }
         }
     }
 
     private void OnDestroy()
     {
-        if (mPin != null)
-        {
-            Destroy(mPin);
-        }
+        Destroy(mPin);
     }
     #endregion
 }

@@ -1,4 +1,4 @@
-// Replacement for the outside web services: the address search, over feed/addresses.json, run on 127.0.0.1.
+// Replacement for the outside web services: the address search over feed/addresses.json, on 127.0.0.1.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,25 +9,20 @@ using System.Text;
 using System.Text.Json.Nodes;
 
 /// <summary>
-/// GET /addresses?q=&lt;words&gt;: the addresses whose name holds every word (case and accents ignored), at most cMax;
-/// GET /addresses?lat=&amp;lon= (WGS84): the nearest one. Answer {"addresses": [{name, lat, lon}]}; 400 without q nor lat and lon.
+/// GET /addresses?q=words: the first 5 addresses holding every word (case and accents ignored); GET /addresses?lat=&amp;lon=
+/// (WGS84): the nearest one. {"addresses": [{name, lat, lon}]}; 400 without q nor lat and lon.
 /// </summary>
 internal static class AddressService
 {
-    #region Consts
-    private const string cDataFile = "addresses.json";
-    private const int cMax = 5;
-    #endregion
-
     public static int Serve(HttpListenerContext pContext, string pFeedDir)
     {
         var lQuery = pContext.Request.QueryString;
-        JsonArray lAll = JsonNode.Parse(File.ReadAllText(Path.Combine(pFeedDir, cDataFile)))["addresses"].AsArray();
+        JsonArray lAll = JsonNode.Parse(File.ReadAllText(Path.Combine(pFeedDir, "addresses.json")))["addresses"].AsArray();
         IEnumerable<JsonNode> lFound;
         if (lQuery["q"] != null)
         {
             string[] lWords = Fold(lQuery["q"]).Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            lFound = lAll.Where(a => lWords.All(Fold((string)a["name"]).Contains)).Take(cMax);
+            lFound = lAll.Where(a => lWords.All(Fold((string)a["name"]).Contains)).Take(5);
         }
         else if (double.TryParse(lQuery["lat"], NumberStyles.Float, CultureInfo.InvariantCulture, out double lLat)
             && double.TryParse(lQuery["lon"], NumberStyles.Float, CultureInfo.InvariantCulture, out double lLon))
@@ -41,7 +36,7 @@ internal static class AddressService
         return Send(pContext, new JsonObject { ["addresses"] = new JsonArray(lFound.Select(a => a.DeepClone()).ToArray()) });
     }
 
-    /// <summary>Distance in metres between two WGS84 points (equirectangular: the territory is small)</summary>
+    /// <summary>Metres between two WGS84 points (equirectangular: a small territory)</summary>
     internal static double Distance(double pLat1, double pLon1, double pLat2, double pLon2)
     {
         double lRad = Math.PI / 180;
@@ -53,12 +48,11 @@ internal static class AddressService
     {
         byte[] lBytes = Encoding.UTF8.GetBytes(pAnswer.ToJsonString());
         pContext.Response.ContentType = "application/json; charset=utf-8";
-        pContext.Response.ContentLength64 = lBytes.Length;
         pContext.Response.OutputStream.Write(lBytes, 0, lBytes.Length);
         return 200;
     }
 
-    /// <summary>Lower case without accents</summary>
+    /// <summary>Lower case, no accents</summary>
     private static string Fold(string pText)
     {
         return new string(pText.Normalize(NormalizationForm.FormD).Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark).ToArray()).ToLowerInvariant();
