@@ -7,7 +7,7 @@ using UnityEngine;
 /// ne bouge plus depuis cIdleDelay secondes, elle tourne lentement autour du centre de la vue.
 /// Pas de rotation pendant le suivi d'une cible (CameraManager appelle UpdateModule à chaque changement de mode).
 /// </summary>
-public class CamRotatorModule : MonoBehaviour, IModule
+public class CamRotatorModule : BaseModule
 {
     #region Consts
     /// <summary>Inactivité avant la rotation (s)</summary>
@@ -52,33 +52,24 @@ public class CamRotatorModule : MonoBehaviour, IModule
     }
 
     #region IModule
-    public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
+    public override IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
         UpdateModule();
         yield break;
     }
 
-    public void Activate()
+    public override void Activate()
     {
         mActive = true;
     }
 
-    public void Deactivate()
+    public override void Deactivate()
     {
         mActive = false;
     }
 
-    public bool SetMode(int pMode)
-    {
-        return false;
-    }
-
-    public void UpdateLanguage()
-    {
-    }
-
     /// <summary>Rotation permise sauf en suivi de cible</summary>
-    public void UpdateModule()
+    public override void UpdateModule()
     {
         CameraManager lCamera = BaseApplication.GetInstance().CameraMgr;
         mRotationEnabled = lCamera == null || lCamera.Mode != CamMode.FollowTarget;

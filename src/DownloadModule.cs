@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// Module de téléchargement : pour la fiche ouverte, "Download" montre le QR code de son "gpx" (sinon "pdf"), "GoThere" (fiche
 /// sur la carte) ouvre la recherche d'itinéraire de la borne à elle.
 /// </summary>
-public class DownloadModule : MonoBehaviour, IModule
+public class DownloadModule : BaseModule
 {
     #region Members
     private DataNode mNode;
@@ -53,30 +53,9 @@ public class DownloadModule : MonoBehaviour, IModule
     }
 
     #region IModule
-    public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
+    public override IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
         yield break;
-    }
-
-    public void Activate()
-    {
-    }
-
-    public void Deactivate()
-    {
-    }
-
-    public bool SetMode(int pMode)
-    {
-        return false;
-    }
-
-    public void UpdateLanguage()
-    {
-    }
-
-    public void UpdateModule()
-    {
     }
     #endregion
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Module de la boussole dynamique : image placée par SetGeometry, tournée du cap de la caméra.
 /// </summary>
-public class DynamicCompassModule : MonoBehaviour, IModule
+public class DynamicCompassModule : BaseModule
 {
     #region Members
     private RectTransform mCompass;
@@ -30,34 +30,21 @@ public class DynamicCompassModule : MonoBehaviour, IModule
     }
 
     #region IModule
-    public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
+    public override IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
         GameObject lView = Instantiate(Resources.Load<GameObject>("DynamicCompass"), transform);
         mCompass = (RectTransform)lView.transform.Find("Compass");
         yield break;
     }
 
-    public void Activate()
+    public override void Activate()
     {
         mCompass.gameObject.SetActive(true);
     }
 
-    public void Deactivate()
+    public override void Deactivate()
     {
         mCompass.gameObject.SetActive(false);
-    }
-
-    public bool SetMode(int pMode)
-    {
-        return false;
-    }
-
-    public void UpdateLanguage()
-    {
-    }
-
-    public void UpdateModule()
-    {
     }
     #endregion
 }

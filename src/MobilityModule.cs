@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// Module de recherche d'itinéraires : panneaux de recherche (donnée "/mobility") et de résultats, en bas du canvas principal ;
 /// calcul par le service (config "other" / "journey_url").
 /// </summary>
-public class MobilityModule : MonoBehaviour, IModule
+public class MobilityModule : BaseModule
 {
     #region Nested types
     /// <summary>Un itinéraire trouvé : ses tronçons (mode, departure, arrival, points [[lat, lon]...], line, from, to), leurs traces</summary>
@@ -121,36 +121,19 @@ public class MobilityModule : MonoBehaviour, IModule
     }
 
     #region IModule
-    public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
+    public override IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
         StartCoroutine(OpenSearch(pStyle, pNodes.Find(n => n.Url.StartsWith("/mobility"))));
         yield break;
     }
 
     /// <summary>Ferme les résultats, rouvre la recherche modifiable</summary>
-    public void Activate()
+    public override void Activate()
     {
         CloseResults();
         Search.gameObject.SetActive(true);
         Search.SetEditable(true);
         Search.Reset();
-    }
-
-    public void Deactivate()
-    {
-    }
-
-    public bool SetMode(int pMode)
-    {
-        return false;
-    }
-
-    public void UpdateLanguage()
-    {
-    }
-
-    public void UpdateModule()
-    {
     }
     #endregion
 

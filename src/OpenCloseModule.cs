@@ -9,7 +9,7 @@ using UnityEngine.Networking;
 /// Module des états d'ouverture (ouvert / fermé) des équipements : lit le fichier du flux donné par la config
 /// ("other" / "open_close_url", {"&lt;id de l'équipement&gt;": "OPEN" | "CLOSED"}) au démarrage et à chaque activation.
 /// </summary>
-public class OpenCloseModule : MonoBehaviour, IModule
+public class OpenCloseModule : BaseModule
 {
     #region Consts
     private const int cTimeout = 10;
@@ -33,32 +33,23 @@ public class OpenCloseModule : MonoBehaviour, IModule
     }
 
     #region IModule
-    public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
+    public override IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
         yield return Load();
     }
 
     /// <summary>Relit les états (une liste qui les montre s'ouvre)</summary>
-    public void Activate()
+    public override void Activate()
     {
         StartCoroutine(Load());
     }
 
-    public void Deactivate()
+    public override void Deactivate()
     {
         StopAllCoroutines();
     }
 
-    public bool SetMode(int pMode)
-    {
-        return false;
-    }
-
-    public void UpdateLanguage()
-    {
-    }
-
-    public void UpdateModule()
+    public override void UpdateModule()
     {
         Activate();
     }

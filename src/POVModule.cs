@@ -7,7 +7,7 @@ using UnityEngine;
 /// Module des points de vue de caméra par url : config "camera"."points_of_view", url de la donnée vers
 /// le point "(x,y,z)" du monde que la caméra centre (à la distance de point de vue, cf. Track).
 /// </summary>
-public class POVModule : MonoBehaviour, IModule
+public class POVModule : BaseModule
 {
     #region Members
     private readonly Dictionary<string, Vector3> mPOVs = new Dictionary<string, Vector3>();
@@ -20,7 +20,7 @@ public class POVModule : MonoBehaviour, IModule
     }
 
     #region IModule
-    public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
+    public override IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
         mPOVs.Clear();
         JSONNode lPOVs = Config.Root["camera"]["points_of_view"];
@@ -29,27 +29,6 @@ public class POVModule : MonoBehaviour, IModule
             mPOVs[lPOVs[i].Key] = Utils.Str2Vec4(lPOVs[i]);
         }
         yield break;
-    }
-
-    public void Activate()
-    {
-    }
-
-    public void Deactivate()
-    {
-    }
-
-    public bool SetMode(int pMode)
-    {
-        return false;
-    }
-
-    public void UpdateLanguage()
-    {
-    }
-
-    public void UpdateModule()
-    {
     }
     #endregion
 }

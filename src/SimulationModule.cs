@@ -7,7 +7,7 @@ using UnityEngine;
 /// Module de simulation du parcours d'une trace : sur la fiche d'une trace, ouvre la vue de simulation
 /// (profil d'élévation, lecture par SimulationModuleV2) ; retour ou fermeture de la fiche la ferment.
 /// </summary>
-public class SimulationModule : MonoBehaviour, IModule
+public class SimulationModule : BaseModule
 {
     #region Consts
     /// <summary>Style de la vue (WelvavioFicheRandoStyle)</summary>
@@ -58,31 +58,14 @@ public class SimulationModule : MonoBehaviour, IModule
     }
 
     #region IModule
-    public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
+    public override IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
         yield break;
     }
 
-    public void Activate()
-    {
-    }
-
-    public void Deactivate()
+    public override void Deactivate()
     {
         CloseView();
-    }
-
-    public bool SetMode(int pMode)
-    {
-        return false;
-    }
-
-    public void UpdateLanguage()
-    {
-    }
-
-    public void UpdateModule()
-    {
     }
     #endregion
 }

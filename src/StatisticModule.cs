@@ -8,7 +8,7 @@ using UnityEngine;
 /// <summary>
 /// Module de statistiques de consultation : une ligne "date;url" par navigation dans StreamingAssets/statistics.csv.
 /// </summary>
-public class StatisticModule : MonoBehaviour, IModule
+public class StatisticModule : BaseModule
 {
     #region Consts
     private const string cFileName = "statistics.csv";
@@ -34,31 +34,10 @@ public class StatisticModule : MonoBehaviour, IModule
     }
 
     #region IModule
-    public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
+    public override IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
         Directory.CreateDirectory(Application.streamingAssetsPath);
         yield break;
-    }
-
-    public void Activate()
-    {
-    }
-
-    public void Deactivate()
-    {
-    }
-
-    public bool SetMode(int pMode)
-    {
-        return false;
-    }
-
-    public void UpdateLanguage()
-    {
-    }
-
-    public void UpdateModule()
-    {
     }
     #endregion
 }

@@ -10,7 +10,7 @@ using UnityEngine.Networking;
 /// Module de mise à jour de la météo : demande au service météo (config "other" / "weather_url") les prévisions
 /// du lieu de la borne (Config.Other.TabCoord, Lambert-93) au démarrage puis périodiquement.
 /// </summary>
-public class WeatherModule : MonoBehaviour, IModule
+public class WeatherModule : BaseModule
 {
     #region Consts
     /// <summary>Période de mise à jour des prévisions (s)</summary>
@@ -28,14 +28,14 @@ public class WeatherModule : MonoBehaviour, IModule
     public event EventHandler WeatherUpdated;
 
     #region IModule
-    public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
+    public override IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
         yield return UpdateWeather();
         Activate();
     }
 
     /// <summary>Lance la mise à jour périodique</summary>
-    public void Activate()
+    public override void Activate()
     {
         if (mRefresh == null)
         {
@@ -43,7 +43,7 @@ public class WeatherModule : MonoBehaviour, IModule
         }
     }
 
-    public void Deactivate()
+    public override void Deactivate()
     {
         if (mRefresh != null)
         {
@@ -52,17 +52,8 @@ public class WeatherModule : MonoBehaviour, IModule
         }
     }
 
-    public bool SetMode(int pMode)
-    {
-        return false;
-    }
-
-    public void UpdateLanguage()
-    {
-    }
-
     /// <summary>Met à jour les prévisions tout de suite</summary>
-    public void UpdateModule()
+    public override void UpdateModule()
     {
         StartCoroutine(UpdateWeather());
     }
