@@ -78,7 +78,6 @@ public class FicheDomaine : MonoBehaviour, IMenu<FicheDomaineStyle, FicheDomaine
         GameObject lHome = new GameObject("HomeButton");
         lHome.AddComponent<RectTransform>();
         lHome.AddComponent<FakeHomeButton>().Init(this);
-        CoroutineObject.GetInstance().StartCoroutine(WatchHomeButton(lHome, CurrentData.Url));
     }
 
     public IEnumerator OnOpen()
@@ -161,27 +160,6 @@ public class FicheDomaine : MonoBehaviour, IMenu<FicheDomaineStyle, FicheDomaine
             }
         }
         return lDistance;
-    }
-
-    /// <summary>
-    /// Détruit le bouton d'accueil quand la navigation sort du domaine : il ne sait revenir que de la fiche ou d'un enfant
-    /// (ailleurs, il couperait le toucher et le raycaster sans les rendre)
-    /// </summary>
-    private static IEnumerator WatchHomeButton(GameObject pButton, string pUrl)
-    {
-        MenuManager lMgr = BaseApplication.GetInstance().MenuMgr;
-        while (pButton != null && lMgr.CurrentUrl != pUrl)
-        {
-            yield return null;
-        }
-        while (pButton != null && (lMgr.CurrentUrl + "/").StartsWith(pUrl + "/"))
-        {
-            yield return null;
-        }
-        if (pButton != null)
-        {
-            Destroy(pButton);
-        }
     }
 
     private static string[] GetActivities(DataNode pNode)

@@ -98,10 +98,6 @@ public class DomainTests : AppTest
         Click(cRoot + "HomeButton");
         Assert.Equal("/", Mgr.CurrentUrl);
         Assert.Null(Object.FindFirstObjectByType<FakeHomeButton>());
-        // gone when leaving the domain
-        Go("ski_domain");
-        Click(cRoot + "BackButton");
-        Assert.Null(Object.FindFirstObjectByType<FakeHomeButton>());
 
         // from a child: the fiche (filter reset, 2nd button gone, touch and raycaster off), home
         Go("ski_domain");
