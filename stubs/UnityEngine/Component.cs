@@ -48,5 +48,4 @@ public class Behaviour : Component
         }
     }
 
-    public bool isActiveAndEnabled => mEnabled && mGameObject is not null && mGameObject.activeInHierarchy;
 }

@@ -42,8 +42,6 @@ public class Object
         }
     }
 
-    public int GetInstanceID() => mInstanceId;
-
     /// <summary>Engine.Dump leaves out the objects flagged HideInHierarchy (and their children).</summary>
     public HideFlags hideFlags { get; set; }
 

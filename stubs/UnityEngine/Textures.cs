@@ -50,13 +50,6 @@ public class Texture2D : Texture
         }
     }
 
-    public Color GetPixel(int x, int y)
-    {
-        x = Math.Clamp(x, 0, mWidth - 1);
-        y = Math.Clamp(y, 0, mHeight - 1);
-        return Pixels[y * mWidth + x];
-    }
-
     public void SetPixels(Color[] colors)
     {
         Array.Copy(colors, Pixels, Math.Min(colors.Length, mWidth * mHeight));

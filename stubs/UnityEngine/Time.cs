@@ -5,15 +5,9 @@ public static class Time
 {
     public static float time => (float)EngineState.Time;
 
-    public static float unscaledTime => (float)EngineState.Time;
-
     public static float deltaTime => Engine.FrameTime;
 
     public static float smoothDeltaTime => Engine.FrameTime;
 
-    public static float unscaledDeltaTime => Engine.FrameTime;
-
     public static float realtimeSinceStartup => (float)EngineState.Time;
-
-    public static int frameCount => EngineState.Frame;
 }

@@ -140,11 +140,6 @@ public class Transform : Component, IEnumerable
         return mParent?.mChildren;
     }
 
-    public int GetSiblingIndex()
-    {
-        return mParent is not null ? mParent.mChildren.IndexOf(this) : System.Math.Max(0, EngineState.Roots.IndexOf(mGameObject));
-    }
-
     public void SetSiblingIndex(int index)
     {
         List<Transform> lSiblings = SiblingsOrNull();
@@ -232,7 +227,6 @@ public class Transform : Component, IEnumerable
 
     public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-    public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
     #endregion
 
     #region Moves
