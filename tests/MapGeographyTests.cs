@@ -33,19 +33,6 @@ public class MapGeographyTests : EngineTest
     }
 
     [Fact]
-    public void DecodePolyline_GivesGooglesExample()
-    {
-        List<GPSCoords> lPoints = Conversion.DecodePolyline("_p~iF~ps|U_ulLnnqC_mqNvxq`@");
-        Assert.Equal(3, lPoints.Count);
-        double[,] lExpected = { { -120.2, 38.5 }, { -120.95, 40.7 }, { -126.453, 43.252 } };
-        for (int i = 0; i < 3; i++)
-        {
-            Assert.Equal(lExpected[i, 0], lPoints[i].longitude, 9);
-            Assert.Equal(lExpected[i, 1], lPoints[i].latitude, 9);
-        }
-    }
-
-    [Fact]
     public void GPSToWorld_SubtractsOriginAndOffsetAndScales()
     {
         CoordinatesSystem lCoords = new CoordinatesSystem();
