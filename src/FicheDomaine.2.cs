@@ -110,15 +110,9 @@ public class FicheDomaine : MonoBehaviour, IMenu<FicheDomaineStyle, FicheDomaine
     }
 
     #region Private methods
-    /// <summary>Filtre sur l'activité, ou l'enlève si c'était déjà celle-ci</summary>
+    /// <summary>Filtre sur l'activité</summary>
     private void OnActivityClick(string pActivity)
     {
-        string lCurrent;
-        if (mFilters.TryGetValue(CurrentData.Url, out lCurrent) && lCurrent == pActivity)
-        {
-            ResetFilters();
-            return;
-        }
         mFilters[CurrentData.Url] = pActivity;
         ApplyFilter();
     }

@@ -76,10 +76,6 @@ public class DomainTests : AppTest
         Assert.Equal(new[] { true, true, false, false }, Shown());
         Filter(1);
         Assert.Equal(new[] { false, false, true, true }, Shown());
-        // the same entry: no filter
-        Filter(1);
-        Assert.Equal(cAll, Shown());
-
         // kept on return from a child
         Filter(0);
         Click(cFiche + "Children/SimpleBreadcrumb(Clone)");
