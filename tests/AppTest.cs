@@ -47,4 +47,17 @@ public abstract class AppTest : EngineTest
         new GameObject("App").AddComponent<BaseApplication>();
         Assert.True(Engine.RunUntil(() => mLogs.Contains("Navigate to : /"), 3000));
     }
+
+    /// <summary>
+    /// Starts the Valvovo kiosk (config-valvovo.json, portrait screen) on pServices (default: mServices),
+    /// its config edited by pEdit, and lets its menus and camera settle.
+    /// </summary>
+    protected void StartValvovo(Func<string, string> pEdit = null, ServiceHost pServices = null)
+    {
+        ServiceHost lServices = pServices ?? mServices;
+        string lConfig = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "config-valvovo.json")).Replace("127.0.0.1:8765", "127.0.0.1:" + lServices.Port);
+        Engine.SetScreen(1080, 1920);
+        StartApplication(c => pEdit == null ? lConfig : pEdit(lConfig), lServices.Port);
+        Engine.Run(45);
+    }
 }

@@ -19,14 +19,6 @@ public class DomainTests : AppTest
 
     private static DataNode Node(string pId) => DataManager.GetInstance().GetNode(pId);
 
-    private void StartValvovo()
-    {
-        string lConfig = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "config-valvovo.json"));
-        Engine.SetScreen(1080, 1920);
-        StartApplication(c => lConfig.Replace(":8765", ":" + mServices.Port), mServices.Port);
-        Engine.Run(45);
-    }
-
     private static void Go(string pId)
     {
         Mgr.NavigateTo(Node(pId).Url);

@@ -18,10 +18,7 @@ public class ItineraryTests : AppTest
 
     private void StartValvovo()
     {
-        string lConfig = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "config-valvovo.json"));
-        Engine.SetScreen(1080, 1920);
-        StartApplication(c => lConfig.Replace("127.0.0.1:8765", "127.0.0.1:" + mServices.Port));
-        Engine.Run(45);
+        base.StartValvovo();
         BaseApplication.GetModule(out mMobility);
     }
 

@@ -22,10 +22,7 @@ public class MenusTests : AppTest
     /// <summary>Valvovo, sans les modules de simulation et de téléchargement</summary>
     private void StartValvovo()
     {
-        string lConfig = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "config-valvovo.json")).Replace("127.0.0.1:8765", "127.0.0.1:" + mServices.Port);
-        Engine.SetScreen(1080, 1920);
-        StartApplication(c => Regex.Replace(lConfig, "\"((Simulation|Download)Module\\w*)\": true", "\"$1\": false"), mServices.Port);
-        Engine.Run(45);
+        base.StartValvovo(c => Regex.Replace(c, "\"((Simulation|Download)Module\\w*)\": true", "\"$1\": false"));
     }
 
     private static Component Open(string pId, string pTemplate)

@@ -36,10 +36,7 @@ public class SimulationTests : AppTest
     /// <summary>The kiosk, then the hike's fiche (FicheRando.Init calls SimulationModule.SetTrack)</summary>
     public SimulationTests()
     {
-        string lConfig = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "config-valvovo.json"));
-        Engine.SetScreen(1080, 1920);
-        StartApplication(c => lConfig.Replace("127.0.0.1:8765", "127.0.0.1:" + mServices.Port));
-        Engine.Run(45);
+        StartValvovo();
         BaseApplication.GetInstance().MenuMgr.NavigateTo("/home/map/ridge_trail");
         Engine.Run(45);
     }

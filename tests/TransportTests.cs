@@ -16,14 +16,6 @@ public class TransportTests : AppTest
 {
     private const string cLines = "/home/practical/bus_lines";
 
-    private void StartValvovo()
-    {
-        string lConfig = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "config-valvovo.json"));
-        Engine.SetScreen(1080, 1920);
-        StartApplication(c => lConfig.Replace("127.0.0.1:8765", "127.0.0.1:" + mServices.Port));
-        Engine.Run(45);
-    }
-
     private static void Go(string pUrl)
     {
         BaseApplication.GetInstance().MenuMgr.NavigateTo(pUrl);

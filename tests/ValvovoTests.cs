@@ -25,15 +25,6 @@ public class ValvovoTests : AppTest
 
     private static float ZoneHeight => ((RectTransform)Engine.Find(cZone.TrimEnd('/')).transform).rect.height;
 
-    private void StartValvovo(ServiceHost pServices = null)
-    {
-        ServiceHost lServices = pServices ?? mServices;
-        string lConfig = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "config-valvovo.json"));
-        Engine.SetScreen(1080, 1920);
-        StartApplication(c => lConfig.Replace("127.0.0.1:8765", "127.0.0.1:" + lServices.Port), lServices.Port);
-        Settle();
-    }
-
     /// <summary>Animations, menus and the camera's flight are over</summary>
     private static void Settle() => Engine.Run(45);
 
@@ -154,7 +145,7 @@ public class ValvovoTests : AppTest
         }
         using (ServiceHost lServices = ServiceHost.Start(0, lDir))
         {
-            StartValvovo(lServices);
+            StartValvovo(null, lServices);
             Assert.Null(DataManager.GetInstance().GetNode("home_office"));
             Click(cRoot + "StartButton");
             AssertAt("/home", State.Promote);
