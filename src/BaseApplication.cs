@@ -100,10 +100,8 @@ public class BaseApplication : MonoBehaviour
         renderTexture3D = new RenderTexture(Screen.width, Screen.height, 24);
         CameraMgr = CreateObject("Camera").AddComponent<CameraManager>();
         CameraMgr.Setup(WorldMng);
-        // Vue active : tout l'écran de la caméra (les applications dérivées la changent dans InitApp) ;
-        // départ centré sur la borne à mi-hauteur permise (Setup pose la caméra à l'origine, au ras du terrain)
+        // Vue active : tout l'écran de la caméra (les applications dérivées la changent dans InitApp)
         CameraMgr.SetRectView(new Rect(0f, 0f, 1f, 1f));
-        CameraMgr.SetPos(CameraMgr.CenteringCoordsOn(CoordSystem.GPSToWorld(Config.Other.TabCoord), (CameraMgr.minAltitudeAboveTerrain + CameraMgr.maxAltitude) / 2f));
 
         // Modules activés par la configuration
         JSONNode lModulesNode = Config.Root["modules"];
@@ -119,6 +117,8 @@ public class BaseApplication : MonoBehaviour
         }
 
         InitApp();
+        // départ centré sur la borne dans la vue de l'application, à mi-hauteur permise (Setup pose la caméra à l'origine, au ras du terrain)
+        CameraMgr.SetPos(CameraMgr.CenteringCoordsOn(CoordSystem.GPSToWorld(Config.Other.TabCoord), (CameraMgr.minAltitudeAboveTerrain + CameraMgr.maxAltitude) / 2f));
         mCreatedObjects.Add(MainCanvas.gameObject);
         MenuMgr.Setup();
         yield return StartCoroutine(StartApp());

@@ -92,9 +92,11 @@ public class DepartementalMenuManager : MenuManager
 
         if (mCurrentMenu != null)
         {
+            ShowOnMap(mCurrentMenu.CurrentData, false);
             StartCoroutine(mCurrentMenu.OnClose());
         }
         mCurrentMenu = lNode != null ? Open(CreateMenu(lNode, lNavigation.Find("MenuZone"), lNode.Behaviour.MainTemplate, "default")) : null;
+        ShowOnMap(lNode, true);
     }
 
     /// <summary>Textes et menus de premier niveau de la langue courante</summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -64,5 +65,39 @@ public abstract class MenuManager : MonoBehaviour
             lMenu.Init(pNode, pParent, lStyle);
         }
         return lMenu;
+    }
+
+    /// <summary>
+    /// Objet de la carte de pNode (s'il en a un) : montré, sélectionné et vu par la caméra quand son menu s'ouvre (pShow),
+    /// désélectionné et caché quand il se ferme ; dans son propre groupe de Disp3D, les menus voisins n'y touchent pas.
+    /// </summary>
+    protected void ShowOnMap(DataNode pNode, bool pShow)
+    {
+        AMapModule lModule = pNode != null && pNode.MapObject != null ? pNode.MapObject.RefModule : null;
+        if (lModule == null)
+        {
+            return;
+        }
+        Displayer3D lDisp = BaseApplication.GetInstance().Disp3D;
+        List<DataNode> lGroup = new List<DataNode> { pNode };
+        if (pShow)
+        {
+            lDisp.AddGroup(pNode.Url, lGroup);
+            lModule.Show(pNode);
+            lModule.Select(pNode);
+            CenterCameraOn(pNode);
+        }
+        else
+        {
+            lModule.Unselect(pNode);
+            lModule.Hide(pNode);
+            lDisp.RemoveGroup(pNode.Url, lGroup);
+        }
+    }
+
+    /// <summary>Caméra sur l'objet de la carte de pNode : au point de vue de son url dans la configuration, sinon sur l'objet</summary>
+    protected virtual void CenterCameraOn(DataNode pNode)
+    {
+        BaseApplication.GetInstance().CameraMgr.GoTo(pNode.MapObject.GetCamPositionToViewObject(pNode.Url), true, CamMode.Basic);
     }
 }

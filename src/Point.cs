@@ -1,9 +1,11 @@
 using SimpleJSON;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Point d'intérêt sur la carte (géométrie "Point", coordonnées [x, y] en Lambert-93).
-/// Son objet 3D est la vue "POI", tournée vers la caméra (LookAt) et sélectionnable (PritetroSelectable).
+/// Son objet 3D est la vue "POI", tournée vers la caméra (LookAt) et sélectionnable (PritetroSelectable),
+/// avec l'image Point_poi de son style, s'il en a une, à la taille Point_size (Point_poi_selected quand il est sélectionné).
 /// </summary>
 public class Point : MapObject
 {
@@ -31,6 +33,16 @@ public class Point : MapObject
             mGO.name = Data.Id;
             mGO.transform.position = mWorldCoordinates;
             SetSelectable(mGO.GetComponent<PritetroSelectable>());
+            Style lStyle = Data.Behaviour.WorldStyle;
+            if (lStyle.InfoExist(PointStyle.poi))
+            {
+                Image lImage = mGO.AddComponent<Image>();
+                lImage.sprite = lStyle.GetSprite(PointStyle.poi);
+                if (lStyle.InfoExist(PointStyle.size))
+                {
+                    lImage.rectTransform.sizeDelta = lStyle.GetVec2(PointStyle.size);
+                }
+            }
         }
         return mGO;
     }
@@ -46,9 +58,14 @@ public class Point : MapObject
         mWorldCoordinates = BaseApplication.GetInstance().CoordSystem.GPSToWorld(new GPSCoords(lCoords[0].AsFloat, lCoords[1].AsFloat));
     }
 
-    /// <summary>Un point a un seul aspect, quel que soit le mode</summary>
+    /// <summary>L'image du point sélectionné (mode Active) est Point_poi_selected, sinon Point_poi</summary>
     public override void SetMode(int pMode)
     {
+        Image lImage = mGO.GetComponent<Image>();
+        if (lImage != null)
+        {
+            lImage.sprite = Data.Behaviour.WorldStyle.GetSprite(pMode == (int)eGameMode.Active ? PointStyle.poiSelected : PointStyle.poi);
+        }
     }
 
     public override Vector3 GetCamPositionToViewObject(string pUrl)
@@ -61,5 +78,35 @@ public class Point : MapObject
     {
         CameraManager lCamera = BaseApplication.GetInstance().CameraMgr;
         return lCamera.CenteringCoordsOn(mWorldCoordinates, lCamera.povDistance);
+    }
+}
+
+/// <summary>
+/// Liste des clés de style d'un point
+/// </summary>
+public class PointStyle : InfosEnum
+{
+    public static PointStyle size = new PointStyle("Point_size", InfosType.Vector2, "Taille de l'image du point");
+    public static PointStyle poi = new PointStyle("Point_poi", InfosType.Image, "Image du point");
+    public static PointStyle poiSelected = new PointStyle("Point_poi_selected", InfosType.Image, "Image du point sélectionné");
+
+    public PointStyle(string pName, InfosType pType, string pDesc)
+        : base(pName, pType, pDesc)
+    {
+    }
+
+    public override EnumerationType GetEnumType()
+    {
+        return EnumerationType.Style;
+    }
+
+    public override string GetRefClassName()
+    {
+        return "Point";
+    }
+
+    public override MenuType GetMenuType()
+    {
+        return MenuType.MapObject;
     }
 }

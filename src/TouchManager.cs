@@ -169,7 +169,8 @@ public class TouchManager : MonoBehaviour
         float lNearestDist = cSelectRadius * lApp.CoordSystem.Scale;
         foreach (PritetroSelectable lSelectable in FindObjectsByType<PritetroSelectable>(FindObjectsSortMode.None))
         {
-            Vector3 lPos = lSelectable.transform.position;
+            // une trace : son point le plus proche du point touché
+            Vector3 lPos = lSelectable.mapObj is Track lTrack ? Mathfx.GetNearestPoint(lHit, lTrack.Points, out _) : lSelectable.transform.position;
             float lDist = Vector3.Distance(lPos, lRay.GetPoint(Mathf.Clamp(Vector3.Dot(lPos - lRay.origin, lRay.direction), 0f, lLength)));
             if (lSelectable.isClickable && lSelectable.mapObj != null && lSelectable.mapObj.Data != null && lDist <= lNearestDist)
             {

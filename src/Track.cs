@@ -317,7 +317,7 @@ public class Track : MapObject
             Vector3 v;
             if (povModule.GetPosForURL(url, out v))
             {
-                return BaseApplication.GetInstance().CameraMgr.CenteringCoordsOn(v, Config.Camera.POVDist);
+                return BaseApplication.GetInstance().CameraMgr.CenteringCoordsOn(v, BaseApplication.GetInstance().CameraMgr.povDistance);
             }
         }
         return GetCamPositionToViewObject();

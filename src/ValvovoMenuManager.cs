@@ -196,6 +196,20 @@ public class ValvovoMenuManager : MenuManager
         }
     }
 
+    /// <summary>Sans point de vue dans la configuration, la caméra centre la donnée et ses enfants</summary>
+    protected override void CenterCameraOn(DataNode pNode)
+    {
+        POVModule lPOV;
+        if (BaseApplication.GetModule(out lPOV) && lPOV.GetPosForURL(pNode.Url, out _))
+        {
+            base.CenterCameraOn(pNode);
+        }
+        else
+        {
+            CenteringCamera(pNode);
+        }
+    }
+
     public static List<Vector3> GetPointsCamera(DataNode node)
     {
         List<Vector3> lList = new List<Vector3>();
@@ -227,6 +241,7 @@ public class ValvovoMenuManager : MenuManager
         //close menu
         if (currentMenu != null)
         {
+            ShowOnMap(currentMenu.CurrentData, false);
             mSeqAnims.AddAnimation(new UIAnim_CallCoroutine(currentMenu.OnClose()));
             mSeqAnims.AddAnimation(new UIAnim_CallAction(() => { currentMenu = null; }));
         }
@@ -244,6 +259,7 @@ public class ValvovoMenuManager : MenuManager
             IMenu<InfosEnum, InfosEnum> lNewMenu = CreateMenu(lCurrentNode, MenuZone, lTemplate, "default");
             if (lNewMenu != null)
             {
+                ShowOnMap(lCurrentNode, true);
                 mSeqAnims.AddAnimation(new UIAnim_CallAction(() => { currentMenu = lNewMenu; }));
                 mSeqAnims.AddAnimation(new UIAnim_CallCoroutine(lNewMenu.OnOpen()));
             }

@@ -3,8 +3,8 @@
 /// </summary>
 public enum eGameMode
 {
-    /// <summary>Aperçu</summary>
-    Preview = 1,
-    /// <summary>Objet sélectionné</summary>
-    Active = 2
+    /// <summary>Aperçu (une trace estompée)</summary>
+    Preview = 2,
+    /// <summary>Objet sélectionné (le Selector parcourt une trace)</summary>
+    Active = 1
 }

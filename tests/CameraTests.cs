@@ -322,7 +322,16 @@ public class CameraTests : AppTest
         mLogs.Clear();
         Obj("summit").gameObject.GetComponent<PritetroSelectable>().isClickable = false;
         Drag(Screen(Summit), Screen(Summit), 0);
-        Assert.DoesNotContain(mLogs, l => l.StartsWith("Navigate"));
+        Assert.DoesNotContain("Navigate to : /home/map/summit", mLogs);
+    }
+
+    [Fact]
+    public void Tap_InTheMiddleOfATrackOpensIt()
+    {
+        Vector3[] lPoints = ((Track)Obj("ridge_trail")).Points;
+        Vector2 lMiddle = Screen((lPoints[3] + lPoints[4]) / 2);
+        Drag(lMiddle, lMiddle, 0);
+        Assert.Contains("Navigate to : /home/map/ridge_trail", mLogs);
     }
 
     [Fact]
@@ -333,6 +342,6 @@ public class CameraTests : AppTest
         Near(new Vector3(180, 70, 200), lPoint, 0.001f);
         Assert.False(lPOV.GetPosForURL("/home/map/summit", out _));
 
-        Near(Cam.CenteringCoordsOn(lPoint, Config.Camera.POVDist), Obj("ridge_trail").GetCamPositionToViewObject("/home/map/ridge_trail"), 0.001f);
+        Near(Cam.CenteringCoordsOn(lPoint, Cam.povDistance), Obj("ridge_trail").GetCamPositionToViewObject("/home/map/ridge_trail"), 0.001f);
     }
 }

@@ -36,6 +36,15 @@ public class DepartementalTests : AppTest
     private static string[] Texts(string pPath) => Engine.Find(pPath).GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
 
     [Fact]
+    public void Start_TheKioskAtTheCentreOfTheMapView()
+    {
+        StartDepartemental();
+        BaseApplication.GetModule(out YouAreHerePOI lHere);
+        Vector3 lScreen = BaseApplication.GetInstance().CameraMgr.WorldToScreenPoint(lHere.WorldCoordinates);
+        Assert.Equal((0.8f * 1920, 0.5f * 1080), (MathF.Round(lScreen.x), MathF.Round(lScreen.y)));
+    }
+
+    [Fact]
     public void Home_PagesOfFirstLevelMenusAndTheDepartmentButton()
     {
         StartDepartemental();

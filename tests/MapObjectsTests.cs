@@ -149,14 +149,15 @@ public class MapObjectsTests : AppTest
     }
 
     [Fact]
-    public void TrackModes_PreviewRunsTheSelectorAlongTheTrackAndViewSelects()
+    public void TrackModes_SelectRunsTheSelectorAlongTheTrackAndPreviewFades()
     {
         BaseApplication.GetModule(out TrackModule lTracks);
         Track lTrack = (Track)Node("ridge_trail").MapObject;
         MeshRenderer lRenderer = GO("ridge_trail").GetComponent<MeshRenderer>();
         Color lMain = new Color(230 / 255f, 80 / 255f, 30 / 255f);
 
-        Assert.True(lTracks.Preview());
+        Assert.True(lTracks.Select(Node("ridge_trail")));
+        Assert.False(lTracks.Select(Node("summit")));
         Assert.Equal(lTrack.normalColor, lRenderer.material.color);
         // Track_deltaHeight : 10 m au-dessus de la trace ; 8 s pour la parcourir, à mi-longueur après 4 s
         Engine.Run(1);
@@ -168,16 +169,13 @@ public class MapObjectsTests : AppTest
         AssertNear(new Vector3(179.65f, 69, 200), lSelector.transform.position, 0.5f);
         Assert.True(lTrail.enabled);
 
-        Assert.True(lTracks.View());
+        Assert.True(lTracks.Preview());
         AssertColor(new Color(lMain.r, lMain.g, lMain.b, 0.45f), lRenderer.material.color);
         Engine.Run(1);
         Assert.Null(Object.FindFirstObjectByType<Selector>());
 
         Assert.True(lTracks.Unselect(Node("ridge_trail")));
         AssertColor(lMain, lRenderer.material.color);
-        Assert.True(lTracks.Select(Node("ridge_trail")));
-        Assert.Equal(lTrack.selectedColor, lRenderer.material.color);
-        Assert.False(lTracks.Select(Node("summit")));
     }
 
     [Fact]

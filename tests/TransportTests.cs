@@ -47,6 +47,7 @@ public class TransportTests : AppTest
         // un arrêt touché sur la carte : sa popup, au nom de l'arrêt
         Go(cLines + "/VLV:2/VLV:2-SP:lac");
         Assert.Equal("Le lac", Engine.Find("ValvovoMenu(Clone)/WelvavioStopPointPopup(Clone)/Text").GetComponent<Text>().text);
+        Assert.Equal("created_VLV:2", Engine.Find("POIModule/VLV:2-SP:lac").GetComponent<Image>().sprite.name);
 
         Go(cLines);
         Assert.Equal(new[] { "Gare - Col des Crêtes", "Office - Le lac", "Transport à la demande" },

@@ -132,6 +132,29 @@ public class ValvovoTests : AppTest
     }
 
     [Fact]
+    public void Fiche_ShowsSelectsAndViewsItsOwnObject_ThePointOfViewOfTheConfigFirst()
+    {
+        StartValvovo();
+        CameraManager lCam = BaseApplication.GetInstance().CameraMgr;
+        DataNode lLake = DataManager.GetInstance().GetNode("lake_tour");
+        void Near(Vector3 pExpected) => Assert.True((pExpected - lCam.GetPos()).magnitude < 0.01f, "expected " + pExpected + ", got " + lCam.GetPos());
+        Go("/home/activities/hiking");
+        BaseApplication.GetInstance().Disp3D.HideAll();
+
+        Vector3 lView = lCam.CenteringCoordsOn(ValvovoMenuManager.GetPointsCamera(lLake));
+        Go(lLake.Url);
+        Assert.True(lLake.MapObject.gameObject.activeSelf);
+        Assert.NotNull(UnityEngine.Object.FindFirstObjectByType<Selector>());
+        Near(lView);
+        Click(cRoot + "BackButton");
+        Assert.False(lLake.MapObject.gameObject.activeSelf);
+        Assert.Null(UnityEngine.Object.FindFirstObjectByType<Selector>());
+
+        Go("/home/map/ridge_trail");
+        Near(lCam.CenteringCoordsOn(new Vector3(180, 70, 200), lCam.povDistance));
+    }
+
+    [Fact]
     public void WithoutOffice_StartGoesHomeAndBackToTheScreensaver()
     {
         string lDir = Path.Combine(Path.GetTempPath(), "feed-" + Guid.NewGuid());
