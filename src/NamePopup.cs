@@ -58,7 +58,7 @@ public class NamePopup : MonoBehaviour, IMenu<NamePopupStyle, NamePopupData>
 {
 	#region Fields
 	Style currentStyle;
-	Vector2 size;
+	protected Vector2 size;
 	Vector2 delta;
 	Vector3 worldPos;
 	Camera cam;
@@ -90,7 +90,7 @@ public class NamePopup : MonoBehaviour, IMenu<NamePopupStyle, NamePopupData>
 	public bool IsSelected { get; set; }
 	#endregion
 	#region Methods
-	public void Init(DataNode pDesc, Transform pParent, Style pStyle)
+	public virtual void Init(DataNode pDesc, Transform pParent, Style pStyle)
 	{
         if (currentOpen.Contains(pDesc))
         {

@@ -166,16 +166,18 @@ public class TouchManager : MonoBehaviour
         }
         float lLength = Vector3.Distance(lRay.origin, lHit);
         PritetroSelectable lNearest = null;
-        float lNearestDist = cSelectRadius * lApp.CoordSystem.Scale;
+        float lRadius = cSelectRadius * lApp.CoordSystem.Scale;
+        float lNearestRank = 2 * lRadius;
         foreach (PritetroSelectable lSelectable in FindObjectsByType<PritetroSelectable>(FindObjectsSortMode.None))
         {
-            // une trace : son point le plus proche du point touché
+            // une trace : son point le plus proche du point touché ; sous le rayon, elle passe après les points (posés dessus)
             Vector3 lPos = lSelectable.mapObj is Track lTrack ? Mathfx.GetNearestPoint(lHit, lTrack.Points, out _) : lSelectable.transform.position;
             float lDist = Vector3.Distance(lPos, lRay.GetPoint(Mathf.Clamp(Vector3.Dot(lPos - lRay.origin, lRay.direction), 0f, lLength)));
-            if (lSelectable.isClickable && lSelectable.mapObj != null && lSelectable.mapObj.Data != null && lDist <= lNearestDist)
+            float lRank = lSelectable.mapObj is Track ? lDist + lRadius : lDist;
+            if (lSelectable.isClickable && lSelectable.mapObj != null && lSelectable.mapObj.Data != null && lDist <= lRadius && lRank <= lNearestRank)
             {
                 lNearest = lSelectable;
-                lNearestDist = lDist;
+                lNearestRank = lRank;
             }
         }
         if (lNearest != null && lApp.MenuMgr != null)

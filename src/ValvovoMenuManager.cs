@@ -196,11 +196,11 @@ public class ValvovoMenuManager : MenuManager
         }
     }
 
-    /// <summary>Sans point de vue dans la configuration, la caméra centre la donnée et ses enfants</summary>
+    /// <summary>Sans point de vue dans la configuration, la caméra centre les points de la donnée et de ses enfants (un point seul : à la distance de point de vue)</summary>
     protected override void CenterCameraOn(DataNode pNode)
     {
         POVModule lPOV;
-        if (BaseApplication.GetModule(out lPOV) && lPOV.GetPosForURL(pNode.Url, out _))
+        if ((BaseApplication.GetModule(out lPOV) && lPOV.GetPosForURL(pNode.Url, out _)) || GetPointsCamera(pNode).Count == 1)
         {
             base.CenterCameraOn(pNode);
         }

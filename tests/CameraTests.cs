@@ -326,12 +326,17 @@ public class CameraTests : AppTest
     }
 
     [Fact]
-    public void Tap_InTheMiddleOfATrackOpensIt()
+    public void Tap_InTheMiddleOfATrackOpensIt_APointOnItFirst()
     {
         Vector3[] lPoints = ((Track)Obj("ridge_trail")).Points;
         Vector2 lMiddle = Screen((lPoints[3] + lPoints[4]) / 2);
         Drag(lMiddle, lMiddle, 0);
         Assert.Contains("Navigate to : /home/map/ridge_trail", mLogs);
+
+        // un point posé sur une trace passe devant elle
+        Vector2 lChapel = Screen(Obj("chapel").WorldCoordinates);
+        Drag(lChapel, lChapel, 0);
+        Assert.Matches("/chapel_?$", mLogs[mLogs.Count - 1]);
     }
 
     [Fact]

@@ -38,16 +38,25 @@ public class TransportTests : AppTest
     }
 
     [Fact]
-    public void Valvovo_CallsTheApiListsTheLinesAndOpensAStopPopup()
+    public void Valvovo_CallsTheApiListsTheLinesAndOpensAStopPopupWithItsDepartures()
     {
         StartValvovo();
         Assert.Contains(mLogs, l => l.EndsWith(mServices.BaseUrl + "instant-system/lines/VLV:1/directions/RETURN/timetables."));
         Assert.Contains("Load style : " + MediaManager.GetInstance().MediaFolder + "createdStyles_IS_fr.json", mLogs);
 
-        // un arrêt touché sur la carte : sa popup, au nom de l'arrêt
-        Go(cLines + "/VLV:2/VLV:2-SP:lac");
-        Assert.Equal("Le lac", Engine.Find("ValvovoMenu(Clone)/WelvavioStopPointPopup(Clone)/Text").GetComponent<Text>().text);
-        Assert.Equal("created_VLV:2", Engine.Find("POIModule/VLV:2-SP:lac").GetComponent<Image>().sprite.name);
+        // un arrêt touché sur la carte (son picto) : sa popup sur la couleur de la ligne, au nom de l'arrêt, avec ses prochains
+        // départs par ligne et direction (l'office est près de la borne) ; elle reste ouverte
+        const string cPopup = "ValvovoMenu(Clone)/WelvavioStopPointPopup(Clone)";
+        Assert.Equal("created_VLV:1", Engine.Find("POIModule/VLV:1-SP:office").GetComponent<Image>().sprite.name);
+        Go(cLines + "/VLV:1/VLV:1-SP:office");
+        DateTime lNow = DateTime.Now;
+        string Next(params string[] pTimes) => string.Join(" ", new[] { 0, 1 }.SelectMany(d => pTimes.Select(t => lNow.Date.AddDays(d) + TimeSpan.Parse(t))).Where(t => t >= lNow).Take(3).Select(t => t.ToString("HH:mm")));
+        Assert.Equal("Office de tourisme", Engine.Find(cPopup + "/Text").GetComponent<Text>().text);
+        Assert.Equal(new[] { "1 > Col des Crêtes : " + Next("07:35", "12:20", "18:05"), "1 > Gare routière : " + Next("08:22", "13:12", "18:52"), "2 > Le lac : " + Next("09:00", "14:30") },
+            Engine.Find(cPopup + "/Departures").GetComponent<Text>().text.Split('\n'));
+        Assert.Equal(new Color(230 / 255f, 80 / 255f, 30 / 255f), Engine.Find(cPopup).GetComponent<Image>().color);
+        Engine.Run(120);
+        Assert.Equal(new Vector2(500, 160), ((RectTransform)Engine.Find(cPopup).transform).rect.size);
 
         Go(cLines);
         Assert.Equal(new[] { "Gare - Col des Crêtes", "Office - Le lac", "Transport à la demande" },
