@@ -85,10 +85,11 @@ public class FicheDomaine : MonoBehaviour, IMenu<FicheDomaineStyle, FicheDomaine
         yield break;
     }
 
-    /// <summary>Le filtre reste (liste et carte) pour le retour d'un enfant</summary>
+    /// <summary>Le filtre, les enfants sur la carte et le bouton d'accueil restent pour un enfant et le retour au domaine (WatchLeave)</summary>
     public IEnumerator OnClose()
     {
         BaseApplication.GetInstance().Disp3D.RemoveGroup(CurrentData.Url, CurrentData.Children);
+        CoroutineObject.GetInstance().StartCoroutine(WatchLeave(CurrentData, FindFirstObjectByType<FakeHomeButton>()));
         Destroy(gameObject);
         yield return null;
     }
@@ -110,6 +111,34 @@ public class FicheDomaine : MonoBehaviour, IMenu<FicheDomaineStyle, FicheDomaine
     }
 
     #region Private methods
+    /// <summary>
+    /// Suit la navigation qui quitte le domaine pDomain, tant qu'elle reste sur ses enfants : de retour au domaine, sa nouvelle fiche
+    /// prend la suite ; ailleurs, le filtre est oublié, les enfants cachés et le bouton d'accueil pHome détruit.
+    /// </summary>
+    private static IEnumerator WatchLeave(DataNode pDomain, FakeHomeButton pHome)
+    {
+        MenuManager lMgr = BaseApplication.GetInstance().MenuMgr;
+        string lUrl = pDomain.Url;
+        do
+        {
+            while (lMgr.CurrentUrl == lUrl)
+            {
+                yield return null;
+            }
+            lUrl = lMgr.CurrentUrl;
+        }
+        while (pDomain.Children.Exists(c => c.Url == lUrl));
+        if (lUrl != pDomain.Url)
+        {
+            mFilters.Remove(pDomain.Url);
+            BaseApplication.GetInstance().Disp3D.HideData(pDomain.Children);
+            if (pHome != null)
+            {
+                Destroy(pHome.gameObject);
+            }
+        }
+    }
+
     /// <summary>Filtre sur l'activité</summary>
     private void OnActivityClick(string pActivity)
     {

@@ -55,9 +55,8 @@ public class OpenCloseModule : BaseModule
     }
     #endregion
 
-    #region Private methods
     /// <summary>Remplace les états par ceux du fichier ; en cas d'échec, garde les derniers</summary>
-    private IEnumerator Load()
+    public IEnumerator Load()
     {
         string lUrl = Config.Root["other"]["open_close_url"];
         using (UnityWebRequest lRequest = UnityWebRequest.Get(lUrl))
@@ -81,5 +80,4 @@ public class OpenCloseModule : BaseModule
             }
         }
     }
-    #endregion
 }

@@ -12,6 +12,10 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
     #region Consts
     private const string cSeparatorView = "PackSeparator";
     private const string cNoPack = "nopack";
+    private const string cOpenCloseIndicator = "OpenCloseIndicator";
+    private const string cOpenImage = "Open";
+    private const string cCloseImage = "Closed";
+    private const string cOpenableTag = "open_close";
     #endregion
 
     #region Members
@@ -68,9 +72,14 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
     }
     #endregion
 
-    /// <summary>Crée un séparateur par groupe non vide puis les items du groupe, et revient à la position gardée</summary>
+    /// <summary>Relit les états d'ouverture, crée un séparateur par groupe non vide puis les items du groupe, et revient à la position gardée</summary>
     protected virtual IEnumerator CreateAllItems()
     {
+        OpenCloseModule lOpenClose;
+        if (BaseApplication.GetModule(out lOpenClose))
+        {
+            yield return lOpenClose.Load();
+        }
         yield return null;
         Transform lContent = mScroll.transform.Find("Viewport/Content");
         foreach (KeyValuePair<string, List<DataNode>> lPack in FilterSortAndPackChildren(CurrentData))
@@ -101,5 +110,20 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
         {
             mScroll.normalizedPosition = new Vector2(mScroll.normalizedPosition.x, saveScrollPositionByData[CurrentData]);
         }
+    }
+
+    /// <summary>Un item dont les fonctions ont open_close et dont l'état d'ouverture est connu porte l'indicateur Open ou Closed</summary>
+    protected override IMenu<InfosEnum, InfosEnum> CreateItem(DataNode pNode, Transform parent = null, string overideTemplate = "", Style overrideStyle = null)
+    {
+        IMenu<InfosEnum, InfosEnum> lItem = base.CreateItem(pNode, parent, overideTemplate, overrideStyle);
+        OpenCloseModule lModule;
+        OpenCloseModule.OpenState lState;
+        if (lItem != null && pNode.Behaviour.FunctionsNode[cOpenableTag] != null && BaseApplication.GetModule(out lModule) && lModule.GetInfoIfExists(pNode.ContentNode["id"].Value, out lState))
+        {
+            GameObject lIndicator = Instantiate(Resources.Load<GameObject>(cOpenCloseIndicator), lItem.RectTr);
+            lIndicator.GetComponent<Image>().sprite = Resources.Load<Sprite>(lState == OpenCloseModule.OpenState.OPEN ? cOpenImage : cCloseImage);
+            ((RectTransform)lIndicator.transform).anchoredPosition3D = new Vector3(-35, 0, 0);
+        }
+        return lItem;
     }
 }

@@ -1,3 +1,5 @@
+using Guid = System.Guid;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -106,7 +108,45 @@ public class DomainTests : AppTest
         Assert.Equal("/", Mgr.CurrentUrl);
         Assert.True(Mgr.GetComponent<GraphicRaycaster>().enabled);
         Assert.Null(Object.FindFirstObjectByType<FakeHomeButton>());
-        Assert.True(Node("bike_trail").MapObject.gameObject.activeSelf);
+        Assert.False(Node("bike_trail").MapObject.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void LeavingByBack_RemovesTheHomeButtonTheFilterAndTheTrails()
+    {
+        StartValvovo();
+        Go("ski_domain");
+        Filter(0);
+        Click(cRoot + "BackButton");
+        Assert.Equal(Node("skiing").Url, Mgr.CurrentUrl);
+        Assert.Null(Object.FindFirstObjectByType<FakeHomeButton>());
+        Assert.False(Node("dog_trail").MapObject.gameObject.activeSelf);
+        Go("ski_domain");
+        Assert.Equal(cAll, Shown());
+    }
+
+    [Fact]
+    public void SimpleList_OpenClosedIndicatorsReadAgainAtEachOpening()
+    {
+        string lDir = Path.Combine(Path.GetTempPath(), "feed-" + Guid.NewGuid());
+        Directory.CreateDirectory(lDir);
+        foreach (string lFile in Directory.GetFiles(mServices.FeedDir))
+        {
+            File.Copy(lFile, Path.Combine(lDir, Path.GetFileName(lFile)));
+        }
+        using (ServiceHost lServices = ServiceHost.Start(0, lDir))
+        {
+            StartValvovo(null, lServices);
+            string Indicators() => string.Join(",", Engine.Find(cRoot + "MenuZone/SimpleListMenu(Clone)").GetComponentsInChildren<SimpleBreadcrumb>()
+                .Select(b => b.transform.Find("OpenCloseIndicator(Clone)")?.GetComponent<Image>().sprite.name ?? "-"));
+            Go("slopes");
+            Assert.Equal("Open,Closed", Indicators());
+            File.WriteAllText(Path.Combine(lDir, "open-close.json"), "{\"dog_trail\": \"CLOSED\"}");
+            Go("skiing");
+            Go("slopes");
+            Assert.Equal("Closed,-", Indicators());
+        }
+        Directory.Delete(lDir, true);
     }
 
     [Fact]
