@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PagedListMenu : BaseListBehavior, IMenu<PagedListMenuStyle, PagedListMenuData>
+public class PagedListMenu : BaseListBehavior, IMenu<PagedListMenuStyle, PagedListMenuData>, IResizable
 {
     static Dictionary<DataNode, int> SavePaged = new Dictionary<DataNode, int>();
 
@@ -178,6 +178,29 @@ public class PagedListMenu : BaseListBehavior, IMenu<PagedListMenuStyle, PagedLi
         currentPage = pageIndex;
 
         switchingPage = false;
+    }
+
+    /// <summary>Pages de pSize.y lignes : la hauteur des pages s'anime, puis les items et les puces des pages sont refaits</summary>
+    public IEnumerator Resize(Vector2 pSize, float pDuration)
+    {
+        if (!mIsInit)
+            yield break;
+        yield return new UIAnim_ChangeSize(pDuration, Content, new Vector2(0, pSize.y * itemHeight), InterpolationType.Lerp, 0f, false, true).DoAnimation();
+
+        mIsInit = false;
+        scroll.onValueChanged.RemoveListener(ScrollValueChanged);
+        foreach (List<IMenu<InfosEnum, InfosEnum>> lItems in mMenusByPage.Values)
+            lItems.ForEach(m => m.RectTr.SetParent(BaseApplication.GetInstance().MenuMgr.Trash));
+        mMenusByPage.Clear();
+        for (int i = 1; i < Content.childCount; i++)
+            Destroy(Content.GetChild(i).gameObject);
+        if (mPaging != null)
+            Destroy(mPaging.gameObject);
+        mPaging = new GameObject("Paging").AddComponent<RectTransform>().gameObject.AddComponent<Paging>();
+        mPaging.BeforeGoto = BeforeGoto;
+        mPaging.AfterGoto = AfterGoto;
+        SavePaged.Remove(CurrentData);
+        yield return InitItems();
     }
 
 	public virtual IEnumerator OnClose()

@@ -155,6 +155,30 @@ public class ValvovoTests : AppTest
     }
 
     [Fact]
+    public void MapButton_ShowsAFicheListWithTheMapOnePerPageAndBack()
+    {
+        StartValvovo();
+        const string cFiches = cZone + "VtkFicheList(Clone)/";
+        GameObject lLake = DataManager.GetInstance().GetNode("lake_tour").MapObject.gameObject;
+        int Pages() => Engine.Find(cFiches + "Scroll View/Viewport/Content").transform.childCount;
+        Go("/home/activities/hiking");
+        Assert.Equal(2, Pages());
+        Assert.False(lLake.activeSelf);
+
+        Click(cFiches + "MapButton");
+        AssertAt("/home/activities/hiking", State.NavigationWithMap);
+        Assert.Equal(980f, ZoneHeight);
+        Assert.Equal(3, Pages());
+        Assert.True(lLake.activeSelf);
+
+        Click(cFiches + "MapButton");
+        AssertAt("/home/activities/hiking", State.NavigationDataResult);
+        Assert.Equal(1560f, ZoneHeight);
+        Assert.Equal(2, Pages());
+        Assert.False(lLake.activeSelf);
+    }
+
+    [Fact]
     public void WithoutOffice_StartGoesHomeAndBackToTheScreensaver()
     {
         string lDir = Path.Combine(Path.GetTempPath(), "feed-" + Guid.NewGuid());
