@@ -285,6 +285,7 @@ public class DistanceMatrix
             zs[i] = zs[i + 1];
             dMatrix[i] = dMatrix[i + 1];
         }
+        dMatrix[count - 1] = new float[maxCount];
 
         //move the cells' values
         for (int i = 0; i < count - 1; i++)

@@ -133,7 +133,7 @@ public class FakeKeyboard : MonoBehaviour
         Text txt = pObjClicked.GetComponentInChildren<Text>();
 
         if (txt != null)
-            AsciiKeyClicked(txt);
+            AsciiKeyClicked(txt.text);
         else
             SpecialKeyClicked(pObjClicked);
     }
@@ -147,7 +147,7 @@ public class FakeKeyboard : MonoBehaviour
                 break;
 
             case "Space":
-                targetField.text += " ";
+                AsciiKeyClicked(" ");
                 break;
 
             case "TouchEnter":
@@ -188,7 +188,7 @@ public class FakeKeyboard : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    void AsciiKeyClicked(Text txt)
+    void AsciiKeyClicked(string txt)
     {
         if (_selectionLength > 0)
         {
@@ -201,9 +201,9 @@ public class FakeKeyboard : MonoBehaviour
             if (_caretPosition > targetField.text.Length)
                 _caretPosition = targetField.text.Length;
 
-            string newText = targetField.text.Insert(_caretPosition, (txt.text));
+            string newText = targetField.text.Insert(_caretPosition, (txt));
             targetField.text = newText;
-            _caretPosition += txt.text.Length;
+            _caretPosition += txt.Length;
 
             if (targetField.text.Length <= _caretPosition)
             {
@@ -214,7 +214,7 @@ public class FakeKeyboard : MonoBehaviour
         }
         catch (System.Exception exp)
         {
-            Debug.LogError(exp.Message + " targetField.text.Insert(" + _caretPosition + ", " + txt.text + ") targetField.text.Lenght = " + targetField.text.Length);
+            Debug.LogError(exp.Message + " targetField.text.Insert(" + _caretPosition + ", " + txt + ") targetField.text.Lenght = " + targetField.text.Length);
         }
     }
 }

@@ -71,7 +71,7 @@ public class GridUtils
             gridSize.x += gridParams.spacing.x * (gridParams.columnCount - 1);
             gridSize.x += gridParams.padding.x + gridParams.padding.z;
             ///y
-            int rowCount = Mathf.CeilToInt(itemCount / gridParams.columnCount) + 1;
+            int rowCount = Mathf.CeilToInt((float)itemCount / gridParams.columnCount);
             gridSize.y = gridParams.cellSize.y * (rowCount);
             gridSize.y += gridParams.spacing.y * (rowCount - 1);
             gridSize.y += gridParams.padding.y + gridParams.padding.w;
@@ -79,7 +79,7 @@ public class GridUtils
         else
         {
             ///x
-            int colCount = Mathf.CeilToInt(itemCount / gridParams.rowCount) + 1;
+            int colCount = Mathf.CeilToInt((float)itemCount / gridParams.rowCount);
             gridSize.x = gridParams.cellSize.x * (colCount);
             gridSize.x += gridParams.spacing.x * (colCount - 1);
             gridSize.x += gridParams.padding.x + gridParams.padding.z;

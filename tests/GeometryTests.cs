@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -92,6 +93,13 @@ public class GeometryTests : EngineTest
         Assert.Equal(new[] { 1, 0 }, lMatrix.ComputeMinDistIndices());
         Assert.Equal(0.5f, lMatrix.GetDist0(0, 1), 4);
         Assert.Equal(7, lMatrix.identifiers[2]);
+
+        // une ligne libérée n'est plus partagée : l'ajout suivant ne touche pas les autres lignes
+        DistanceMatrix lSquare = new DistanceMatrix(new float[] { 0, 3, 0 }, new float[] { 0, 0, 3 }, new float[] { 0, 0, 0 });
+        lSquare.DeleteItem(0);
+        lSquare.AddItem(9, 0, 0, 0);
+        Assert.Equal(new[] { 4.2426f, 0, 3, 3 }, new[] { lSquare.GetDist0(1, 0), lSquare.GetDist0(1, 1), lSquare.GetDist0(2, 0), lSquare.GetDist0(2, 1) }.Select(d => System.MathF.Round(d, 4)));
+        Assert.Equal(new[] { 2, 0 }, lSquare.ComputeMinDistIndices0());
     }
 
     [Fact]
@@ -118,6 +126,10 @@ public class GeometryTests : EngineTest
         lPos = GridUtils.GetPositionForItems(3, lByRows);
         Assert.Equal(new[] { new Vector2(20, 30), new Vector2(20, -25), new Vector2(130, 30) }, lPos);
         Assert.Equal(new Vector2(270, 195), GridUtils.GetGridSizeForParams(3, lByRows));
+
+        // un multiple exact : pas de ligne ou colonne de plus
+        Assert.Equal(new Vector2(270, 140), GridUtils.GetGridSizeForParams(2, lByColumns));
+        Assert.Equal(new Vector2(160, 195), GridUtils.GetGridSizeForParams(2, lByRows));
     }
 
     [Fact]

@@ -111,6 +111,14 @@ public class ItineraryTests : AppTest
         Vector2 lKey = Engine.Find(cSearch + "Keyboard/TouchBackspace").transform.position;
         Engine.Drag(new[] { lKey }, new[] { lKey }, 20);
         Assert.Equal(("C", 0), (lField.text, lField.caretPosition));
+
+        // l'espace s'écrit au curseur, la suite après lui : des adresses sont proposées
+        Type("Destination", "SOMMET");
+        Click(cSearch + "Keyboard/Space");
+        Type("Destination", "CHA");
+        Assert.Equal("sommet cha", Field("Destination"));
+        Type("Destination", "", 0);
+        Assert.Equal("Sommet des Chaumes, Valvovo", Field("Destination"));
     }
 
     [Fact]
