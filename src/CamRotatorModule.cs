@@ -19,7 +19,6 @@ public class CamRotatorModule : BaseModule
     #endregion
 
     #region Members
-    private bool mActive = true;
     private bool mRotationEnabled = true;
     private float mIdleTime;
     private Vector3 mLastPos;
@@ -35,7 +34,7 @@ public class CamRotatorModule : BaseModule
         }
         Transform lTr = lCamera.transform;
         bool lMoved = Vector3.Distance(lTr.position, mLastPos) > cStill || Quaternion.Angle(lTr.rotation, mLastRot) > cStill;
-        if (!mActive || !mRotationEnabled || lMoved || Input.touchCount > 0)
+        if (!mRotationEnabled || lMoved || Input.touchCount > 0)
         {
             mIdleTime = 0f;
         }
@@ -56,16 +55,6 @@ public class CamRotatorModule : BaseModule
     {
         UpdateModule();
         yield break;
-    }
-
-    public override void Activate()
-    {
-        mActive = true;
-    }
-
-    public override void Deactivate()
-    {
-        mActive = false;
     }
 
     /// <summary>Rotation permise sauf en suivi de cible</summary>

@@ -36,15 +36,5 @@ public class DynamicCompassModule : BaseModule
         mCompass = (RectTransform)lView.transform.Find("Compass");
         yield break;
     }
-
-    public override void Activate()
-    {
-        mCompass.gameObject.SetActive(true);
-    }
-
-    public override void Deactivate()
-    {
-        mCompass.gameObject.SetActive(false);
-    }
     #endregion
 }

@@ -7,7 +7,7 @@ using UnityEngine.Networking;
 
 /// <summary>
 /// Module des états d'ouverture (ouvert / fermé) des équipements : lit le fichier du flux donné par la config
-/// ("other" / "open_close_url", {"&lt;id de l'équipement&gt;": "OPEN" | "CLOSED"}) au démarrage et à chaque activation.
+/// ("other" / "open_close_url", {"&lt;id de l'équipement&gt;": "OPEN" | "CLOSED"}) au démarrage et à chaque ouverture d'une SimpleListMenu (Load).
 /// </summary>
 public class OpenCloseModule : BaseModule
 {
@@ -37,25 +37,9 @@ public class OpenCloseModule : BaseModule
     {
         yield return Load();
     }
-
-    /// <summary>Relit les états (une liste qui les montre s'ouvre)</summary>
-    public override void Activate()
-    {
-        StartCoroutine(Load());
-    }
-
-    public override void Deactivate()
-    {
-        StopAllCoroutines();
-    }
-
-    public override void UpdateModule()
-    {
-        Activate();
-    }
     #endregion
 
-    /// <summary>Remplace les états par ceux du fichier ; en cas d'échec, garde les derniers</summary>
+    /// <summary>Remplace les états par ceux du fichier (relus à l'ouverture d'une SimpleListMenu) ; en cas d'échec, garde les derniers</summary>
     public IEnumerator Load()
     {
         string lUrl = Config.Root["other"]["open_close_url"];

@@ -62,10 +62,5 @@ public class SimulationModule : BaseModule
     {
         yield break;
     }
-
-    public override void Deactivate()
-    {
-        CloseView();
-    }
     #endregion
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 /// Lecture : la caméra s'aligne sur le début de la trace, puis une cible parcourt la trace à la vitesse choisie,
 /// suivie par la caméra (CamMode.FollowTarget, à la distance CameraManager.TargetFollowDistance de la vitesse).
 /// </summary>
-public class SimulationModuleV2 : MonoBehaviour, IModule
+public class SimulationModuleV2 : BaseModule
 {
     #region Consts
     /// <summary>Vitesse de parcours à x1, en mètres réels par seconde</summary>
@@ -154,34 +154,12 @@ public class SimulationModuleV2 : MonoBehaviour, IModule
     }
 
     #region IModule
-    public IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
+    public override IEnumerator Setup(Style pStyle, List<DataNode> pNodes, string pLanguage = "fr")
     {
         mTarget = new GameObject("SimulationTarget").transform;
         mTarget.SetParent(transform, false);
         SetSpeedFactor(1f);
         yield break;
-    }
-
-    public void Activate()
-    {
-    }
-
-    public void Deactivate()
-    {
-        Stop();
-    }
-
-    public bool SetMode(int pMode)
-    {
-        return false;
-    }
-
-    public void UpdateLanguage()
-    {
-    }
-
-    public void UpdateModule()
-    {
     }
     #endregion
 }

@@ -43,20 +43,6 @@ public class WeatherModule : BaseModule
         }
     }
 
-    public override void Deactivate()
-    {
-        if (mRefresh != null)
-        {
-            StopCoroutine(mRefresh);
-            mRefresh = null;
-        }
-    }
-
-    /// <summary>Met à jour les prévisions tout de suite</summary>
-    public override void UpdateModule()
-    {
-        StartCoroutine(UpdateWeather());
-    }
     #endregion
 
     #region Private methods

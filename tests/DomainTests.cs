@@ -159,7 +159,7 @@ public class DomainTests : AppTest
 
         var lWarnings = CaptureLog(LogType.Warning);
         Config.Root["other"]["open_close_url"] = mServices.BaseUrl + "feed/missing.json";
-        lModule.Activate();
+        CoroutineObject.GetInstance().StartCoroutine(lModule.Load());
         Assert.True(Engine.RunUntil(() => lWarnings.Any(w => w.Contains("missing.json")), 300));
         Assert.Equal(State.CLOSED, Get("bike_trail"));
     }

@@ -293,10 +293,7 @@ public class ValvovoTests : AppTest
             }
         }
 
-        // l'application à jour en même temps
-        BaseApplication.GetModule(out WeatherModule lModule);
-        lModule.UpdateModule();
-        Engine.Run(5);
+        // l'application, à jour
         Click(cRoot + "WeatherZone");
         string lPopup = cRoot + "VtkWeatherPopup(Clone)/Background/";
         JsonNode lCurrent = lForecast["current"];

@@ -1,4 +1,4 @@
-// Replacement for the outside web services (for now the content feed), run on 127.0.0.1.
+// Replacement for the outside web services (content feed, weather, Instant System, addresses, journeys), run on 127.0.0.1.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;

@@ -110,7 +110,7 @@ public static class Engine
         EngineState.TouchesNext = new Touch[0];
     }
 
-    /// <summary>The touches of the next frame only (Input.touchCount, GetTouch, touches); positions in screen pixels.</summary>
+    /// <summary>The touches of the next frame only (Input.touchCount, touches); positions in screen pixels.</summary>
     public static void SetTouches(params Touch[] touches)
     {
         EngineState.TouchesNext = touches;

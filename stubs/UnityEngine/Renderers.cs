@@ -74,8 +74,6 @@ public class AnimationCurve
 {
     private List<Vector2> mKeys = new List<Vector2>();
 
-    public int length => mKeys.Count;
-
     public int AddKey(float time, float value)
     {
         int i = 0;

@@ -16,7 +16,5 @@ public static class Input
 
     public static int touchCount => EngineState.Touches.Length;
 
-    public static Touch GetTouch(int index) => EngineState.Touches[index];
-
     public static Touch[] touches => (Touch[])EngineState.Touches.Clone();
 }

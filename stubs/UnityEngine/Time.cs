@@ -8,6 +8,4 @@ public static class Time
     public static float deltaTime => Engine.FrameTime;
 
     public static float smoothDeltaTime => Engine.FrameTime;
-
-    public static float realtimeSinceStartup => (float)EngineState.Time;
 }

@@ -97,7 +97,7 @@ public class InputField : Selectable
         }
     }
 
-    // True between ActivateInputField and DeactivateInputField (Unity: when the field has the keyboard focus)
+    // True after ActivateInputField (Unity: when the field has the keyboard focus)
     public bool isFocused { get; private set; }
 
     // Setting the caret collapses the selection onto it, as Unity
@@ -124,11 +124,6 @@ public class InputField : Selectable
     {
         isFocused = true;
         caretPosition = mText.Length;
-    }
-
-    public void DeactivateInputField()
-    {
-        isFocused = false;
     }
 
     private int Clamp(int pPos) => Math.Max(0, Math.Min(pPos, mText.Length));

@@ -21,7 +21,7 @@ public class VerticalScrollSnap : MonoBehaviour
         }
     }
 
-    // The real setter is internal (see GAPS E3); setting it does not move the content, as in the package
+    // The scripts set it; setting it does not move the content, as in the package
     public int CurrentPage
     {
         get => mCurrentPage;
