@@ -30,7 +30,7 @@ public class PagedListMenu : BaseListBehavior, IMenu<PagedListMenuStyle, PagedLi
 
     RectTransform Content;
     int currentPage;
-    const int itemHeight = 60;
+    protected const int itemHeight = 60;
 
     int itemCountByPage;
     List<DataNode> currentNodes = new List<DataNode>();

@@ -8,9 +8,6 @@ using UnityEngine.UI;
 /// </summary>
 public class VtkFicheList : PagedListMenu
 {
-    /// <summary>Hauteur d'une ligne des pages (PagedListMenu)</summary>
-    private const float cItemHeight = 60f;
-
     private static ValvovoMenuManager Mgr
     {
         get { return BaseApplication.GetInstance().MenuMgr as ValvovoMenuManager; }
@@ -31,7 +28,7 @@ public class VtkFicheList : PagedListMenu
             return;
         }
         // pages de ValvovoMenuManager.CurrentSize.y lignes, selon l'affichage de la carte
-        ((RectTransform)transform.Find("Scroll View/Viewport/Content")).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Mgr.CurrentSize.y * cItemHeight);
+        ((RectTransform)transform.Find("Scroll View/Viewport/Content")).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Mgr.CurrentSize.y * itemHeight);
         transform.Find("MapButton").GetComponent<Button>().onClick.AddListener(() =>
         {
             Mgr.SwitchMapNavigation();

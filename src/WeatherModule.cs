@@ -42,7 +42,6 @@ public class WeatherModule : BaseModule
             mRefresh = StartCoroutine(Refresh());
         }
     }
-
     #endregion
 
     #region Private methods
