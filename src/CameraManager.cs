@@ -710,7 +710,7 @@ public class CameraManager : MonoBehaviour
     {
         Vector3 newCoords = transform.position;
 
-        Rect screenRect = new Rect(RectView.x * cam.pixelWidth, RectView.y * cam.pixelHeight, RectView.width * cam.pixelWidth, RectView.height * cam.pixelHeight);
+        Rect screenRect = new Rect(cam.pixelRect.x + RectView.x * cam.pixelWidth, cam.pixelRect.y + RectView.y * cam.pixelHeight, RectView.width * cam.pixelWidth, RectView.height * cam.pixelHeight);
         Ray centerRay = ScreenPointToRay(screenRect.center);
 
         if (lDist == 0)
@@ -740,7 +740,7 @@ public class CameraManager : MonoBehaviour
         if (pts.Length == 0)
             return newPosition;
 
-        Rect screenRect = new Rect(RectView.x * cam.pixelWidth, RectView.y * cam.pixelHeight, RectView.width * cam.pixelWidth, RectView.height * cam.pixelHeight);
+        Rect screenRect = new Rect(cam.pixelRect.x + RectView.x * cam.pixelWidth, cam.pixelRect.y + RectView.y * cam.pixelHeight, RectView.width * cam.pixelWidth, RectView.height * cam.pixelHeight);
 
         // on calcule les positions extremales du terrain pour savoir où poser la camera.
 

@@ -21,6 +21,8 @@ public class TouchManager : MonoBehaviour
     private bool mActive = true;
     /// <summary>Doigts posés : instant et position du début</summary>
     private readonly Dictionary<int, KeyValuePair<float, Vector2>> mStarts = new Dictionary<int, KeyValuePair<float, Vector2>>();
+    /// <summary>Doigts posés hors de la vue de la caméra (sur l'interface) : ni geste ni tap</summary>
+    private readonly HashSet<int> mOutside = new HashSet<int>();
     #endregion
 
     #region Properties
@@ -60,10 +62,31 @@ public class TouchManager : MonoBehaviour
         if (!mActive || Input.touchCount == 0 || lApp == null || lApp.WorldMng == null || lApp.CameraMgr == null || lApp.CameraMgr.GetCamera() == null)
         {
             mStarts.Clear();
+            mOutside.Clear();
             return;
         }
-        Touch[] lTouches = Input.touches;
-        int lCount = lTouches.Length;
+        Rect lView = lApp.CameraMgr.GetCamera().pixelRect;
+        List<Touch> lTouches = new List<Touch>();
+        foreach (Touch lTouch in Input.touches)
+        {
+            if (lTouch.phase == TouchPhase.Began && !lView.Contains(lTouch.position))
+            {
+                mOutside.Add(lTouch.fingerId);
+            }
+            else if (lTouch.phase == TouchPhase.Began)
+            {
+                mOutside.Remove(lTouch.fingerId);
+            }
+            if (!mOutside.Contains(lTouch.fingerId))
+            {
+                lTouches.Add(lTouch);
+            }
+        }
+        int lCount = lTouches.Count;
+        if (lCount == 0)
+        {
+            return;
+        }
 
         // Centre et écartement des doigts, maintenant et à l'image précédente
         Vector2 lCentroid = Vector2.zero, lLastCentroid = Vector2.zero;

@@ -131,7 +131,9 @@ public class ItineraryTests : AppTest
         Type("Departure", "S");
         Assert.Null(mMobility.Search.Departure.CurrentInfo);
 
-        // l'épingle hors de la vue de la carte : immobile ; dans la vue : posée et nommée, la carte immobile
+        // l'épingle hors de la vue de la carte (sous elle, sur le menu) : immobile ; dans la vue : posée et nommée, la carte immobile
+        App.CameraMgr.SetPos(Engine.Find("DestinationPin").transform.position + new Vector3(0f, 100f, 0f));
+        Engine.Run(10);
         DragPin();
         Assert.Equal("", Field("Destination"));
         App.CameraMgr.SetPos(Engine.Find("DestinationPin").transform.position + new Vector3(0f, 100f, -100f));

@@ -152,6 +152,32 @@ public class ValvovoTests : AppTest
 
         Go("/home/map/ridge_trail");
         Near(lCam.CenteringCoordsOn(new Vector3(180, 70, 200), lCam.povDistance));
+        // au centre de la vue de la caméra, la moitié haute de l'écran
+        Vector3 lScreen = lCam.WorldToScreenPoint(new Vector3(180, 70, 200));
+        Assert.True(Vector2.Distance(new Vector2(540, 1440), lScreen) < 1f, lScreen.ToString());
+    }
+
+    [Fact]
+    public void Touches_OnTheCameraViewOnly_NotOnTheMenuBelowIt()
+    {
+        StartValvovo();
+        CameraManager lCam = BaseApplication.GetInstance().CameraMgr;
+        Vector3 lYouAreHere = UnityEngine.Object.FindFirstObjectByType<YouAreHerePOI>().WorldCoordinates;
+        Assert.True(Vector2.Distance(new Vector2(540, 1440), lCam.WorldToScreenPoint(lYouAreHere)) < 1f);
+        Go("/home/map/summit");
+        Vector3 lPos = lCam.GetPos();
+        mLogs.Clear();
+
+        // tenu, glissé vers la carte, tapé : sur le menu, ni la carte ne bouge ni rien ne s'ouvre
+        Engine.Drag(new[] { new Vector2(540, 480) }, new[] { new Vector2(540, 480) }, 20);
+        Engine.Drag(new[] { new Vector2(540, 480) }, new[] { new Vector2(540, 1200) }, 10);
+        Engine.Drag(new[] { new Vector2(540, 480) }, new[] { new Vector2(540, 480) }, 0);
+        Assert.Equal(lPos, lCam.GetPos());
+        Assert.Empty(mLogs);
+
+        // le sommet, au centre de la vue
+        Engine.Drag(new[] { new Vector2(540, 1440) }, new[] { new Vector2(540, 1440) }, 0);
+        Assert.Contains("Navigate to : /home/map/summit", mLogs);
     }
 
     [Fact]
