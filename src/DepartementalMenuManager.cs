@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -90,13 +91,15 @@ public class DepartementalMenuManager : MenuManager
             }
         }
 
+        IEnumerator lClose = null;
         if (mCurrentMenu != null)
         {
             ShowOnMap(mCurrentMenu.CurrentData, false);
-            StartCoroutine(mCurrentMenu.OnClose());
+            lClose = mCurrentMenu.OnClose();
         }
         mCurrentMenu = lNode != null ? Open(CreateMenu(lNode, lNavigation.Find("MenuZone"), lNode.Behaviour.MainTemplate, "default")) : null;
-        ShowOnMap(lNode, true);
+        KeepOnMap(lNode);
+        StartCoroutine(ShowOnMapAfter(lClose, mCurrentMenu));
     }
 
     /// <summary>Textes et menus de premier niveau de la langue courante</summary>
@@ -152,6 +155,19 @@ public class DepartementalMenuManager : MenuManager
         lAnims.AddAnimation(new UIAnim_ChangeSize(0.3f, mMenu, new Vector2(mReduced ? 0f : 1000f, mMenu.rect.height)));
         lAnims.AddAnimation(new UIAnim_Rotation(0.3f, (RectTransform)transform.Find("SwitchButton/Arrow"), new Vector3(0, 0, mReduced ? 180 : 0)));
         StartCoroutine(lAnims.DoAnimation());
+    }
+
+    /// <summary>L'objet de la carte du menu pMenu, montré une fois fermé le menu qu'il remplace (pClose), s'il est encore ouvert</summary>
+    private IEnumerator ShowOnMapAfter(IEnumerator pClose, IMenu<InfosEnum, InfosEnum> pMenu)
+    {
+        if (pClose != null)
+        {
+            yield return pClose;
+        }
+        if (pMenu != null && pMenu == mCurrentMenu)
+        {
+            ShowOnMap(pMenu.CurrentData, true);
+        }
     }
 
     private IMenu<InfosEnum, InfosEnum> Open(IMenu<InfosEnum, InfosEnum> pMenu)

@@ -68,21 +68,18 @@ public abstract class MenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Objet de la carte de pNode (s'il en a un) : montré, sélectionné et vu par la caméra quand son menu s'ouvre (pShow),
-    /// désélectionné et caché quand il se ferme ; dans son propre groupe de Disp3D, les menus voisins n'y touchent pas.
+    /// Objet de la carte de pNode (s'il en a un), dans son propre groupe de Disp3D dès la création de son menu (KeepOnMap) :
+    /// montré, sélectionné et vu par la caméra quand son menu s'ouvre, le précédent fermé (pShow), désélectionné, caché et hors de son groupe quand il se ferme.
     /// </summary>
     protected void ShowOnMap(DataNode pNode, bool pShow)
     {
-        AMapModule lModule = pNode != null && pNode.MapObject != null ? pNode.MapObject.RefModule : null;
+        AMapModule lModule = MapModule(pNode);
         if (lModule == null)
         {
             return;
         }
-        Displayer3D lDisp = BaseApplication.GetInstance().Disp3D;
-        List<DataNode> lGroup = new List<DataNode> { pNode };
         if (pShow)
         {
-            lDisp.AddGroup(pNode.Url, lGroup);
             lModule.Show(pNode);
             lModule.Select(pNode);
             CenterCameraOn(pNode);
@@ -91,8 +88,22 @@ public abstract class MenuManager : MonoBehaviour
         {
             lModule.Unselect(pNode);
             lModule.Hide(pNode);
-            lDisp.RemoveGroup(pNode.Url, lGroup);
+            BaseApplication.GetInstance().Disp3D.RemoveGroup(pNode.Url, new List<DataNode> { pNode });
         }
+    }
+
+    /// <summary>L'objet de la carte de pNode dans son propre groupe de Disp3D : les menus qui se ferment le laissent (Disp3D.HideData)</summary>
+    protected void KeepOnMap(DataNode pNode)
+    {
+        if (MapModule(pNode) != null)
+        {
+            BaseApplication.GetInstance().Disp3D.AddGroup(pNode.Url, new List<DataNode> { pNode });
+        }
+    }
+
+    private static AMapModule MapModule(DataNode pNode)
+    {
+        return pNode != null && pNode.MapObject != null ? pNode.MapObject.RefModule : null;
     }
 
     /// <summary>Caméra sur l'objet de la carte de pNode : au point de vue de son url dans la configuration, sinon sur l'objet</summary>

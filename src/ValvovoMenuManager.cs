@@ -30,6 +30,8 @@ public class ValvovoMenuManager : MenuManager
     private Text mDateText;
 
     private bool mIsNavigating;
+    /// <summary>Une navigation est en cours (les clics de navigation sont ignorés)</summary>
+    public bool IsNavigating { get { return mIsNavigating; } }
     public IMenu<InfosEnum, InfosEnum> currentMenu;
     private bool mOfficeAndDepartementActive;
     private Vector2 previousSize;
@@ -259,8 +261,8 @@ public class ValvovoMenuManager : MenuManager
             IMenu<InfosEnum, InfosEnum> lNewMenu = CreateMenu(lCurrentNode, MenuZone, lTemplate, "default");
             if (lNewMenu != null)
             {
-                ShowOnMap(lCurrentNode, true);
-                mSeqAnims.AddAnimation(new UIAnim_CallAction(() => { currentMenu = lNewMenu; }));
+                KeepOnMap(lCurrentNode);
+                mSeqAnims.AddAnimation(new UIAnim_CallAction(() => { currentMenu = lNewMenu; ShowOnMap(lCurrentNode, true); }));
                 mSeqAnims.AddAnimation(new UIAnim_CallCoroutine(lNewMenu.OnOpen()));
             }
             else

@@ -31,11 +31,23 @@ public class VtkFicheList : PagedListMenu
         ((RectTransform)transform.Find("Scroll View/Viewport/Content")).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Mgr.CurrentSize.y * itemHeight);
         transform.Find("MapButton").GetComponent<Button>().onClick.AddListener(() =>
         {
-            Mgr.SwitchMapNavigation();
-            ShowChildrenOnMap();
+            if (!Mgr.IsNavigating)
+            {
+                Mgr.SwitchMapNavigation();
+                ShowChildrenOnMap();
+            }
         });
-        BaseApplication.GetInstance().Disp3D.AddGroup(CurrentData.Url, CurrentData.Children);
-        ShowChildrenOnMap();
+    }
+
+    /// <summary>À l'ouverture, le menu précédent fermé : ses enfants dans leur groupe de Disp3D, sur la carte s'il est affiché</summary>
+    public override IEnumerator OnOpen()
+    {
+        if (Mgr != null)
+        {
+            BaseApplication.GetInstance().Disp3D.AddGroup(CurrentData.Url, CurrentData.Children);
+            ShowChildrenOnMap();
+        }
+        yield return base.OnOpen();
     }
 
     public override IEnumerator OnClose()

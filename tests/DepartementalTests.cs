@@ -68,6 +68,12 @@ public class DepartementalTests : AppTest
         Assert.Equal(new[] { "Accueil", "Activités", "Randonnée" }, lCrumbs.Select(c => c.CurrentData.Name));
         Assert.Equal(new[] { false, true, true }, lCrumbs.Select(c => c is IconBreadcrumb));
         Assert.NotNull(Engine.Find(cNav + "MenuZone/VtkFicheRando(Clone)"));
+        // le point d'un circuit, montré par sa fiche une fois fermé le circuit, qui cache ses points
+        Mgr.NavigateTo("chapels");
+        Engine.Run(15);
+        Mgr.NavigateTo("chapel");
+        Engine.Run(30);
+        Assert.True(DataManager.GetInstance().GetNode("chapel").MapObject.gameObject.activeSelf);
 
         Click(cNav + "Breadcrumbs/IconBreadcrumb(Clone)", "/home/activities");
         Assert.Equal(2, Engine.Find(cNav + "Breadcrumbs").transform.childCount);

@@ -220,6 +220,8 @@ public class MenusTests : AppTest
         Engine.Run(60);
         Assert.Equal(Node("chapel").Url, Mgr.CurrentUrl);
         Assert.Null(Engine.Find(cZone + "/FicheCircuit(Clone)"));
+        // le point, caché par la fermeture du circuit, montré par sa fiche ouverte ensuite
+        Assert.True(lChapel.activeSelf);
         Assert.Equal("Chapelle du XVIIe siècle.", Engine.Find(cZone + "/VtkFicheRando(Clone)/DescriptionBloc/DescriptionText").GetComponent<Text>().text);
     }
 

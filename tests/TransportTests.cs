@@ -45,9 +45,10 @@ public class TransportTests : AppTest
         Assert.Contains("Load style : " + MediaManager.GetInstance().MediaFolder + "createdStyles_IS_fr.json", mLogs);
 
         // un arrêt touché sur la carte (son picto) : sa popup sur la couleur de la ligne, au nom de l'arrêt, avec ses prochains
-        // départs par ligne et direction (l'office est près de la borne) ; elle reste ouverte
+        // départs par ligne et direction (l'office est près de la borne) ; elle reste ouverte, la fiche de la ligne fermée
         const string cPopup = "ValvovoMenu(Clone)/WelvavioStopPointPopup(Clone)";
         Assert.Equal("created_VLV:1", Engine.Find("POIModule/VLV:1-SP:office").GetComponent<Image>().sprite.name);
+        Go(cLines + "/VLV:1");
         Go(cLines + "/VLV:1/VLV:1-SP:office");
         DateTime lNow = DateTime.Now;
         string Next(params string[] pTimes) => string.Join(" ", new[] { 0, 1 }.SelectMany(d => pTimes.Select(t => lNow.Date.AddDays(d) + TimeSpan.Parse(t))).Where(t => t >= lNow).Take(3).Select(t => t.ToString("HH:mm")));

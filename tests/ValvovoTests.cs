@@ -187,15 +187,25 @@ public class ValvovoTests : AppTest
         const string cFiches = cZone + "VtkFicheList(Clone)/";
         GameObject lLake = DataManager.GetInstance().GetNode("lake_tour").MapObject.gameObject;
         int Pages() => Engine.Find(cFiches + "Scroll View/Viewport/Content").transform.childCount;
-        Go("/home/activities/hiking");
+        string Shown() => string.Join(",", new[] { "POIModule", "TrackModule", "ZoneModule" }
+            .SelectMany(m => Engine.Find(m).transform.Cast<Transform>()).Where(t => t.gameObject.activeSelf).Select(t => t.name).OrderBy(n => n));
+        // ouverte depuis une liste de menus : rien de celle-ci sur la carte ; le bouton ignoré pendant la navigation
+        Go("/home");
+        Go("/home");
+        Go("/home/activities");
+        Mgr.NavigateTo("/home/activities/hiking");
+        Engine.Run(10);
+        Assert.True(Engine.Click(cFiches + "MapButton"));
+        Settle();
+        AssertAt("/home/activities/hiking", State.NavigationDataResult);
         Assert.Equal(2, Pages());
-        Assert.False(lLake.activeSelf);
+        Assert.Equal("", Shown());
 
         Click(cFiches + "MapButton");
         AssertAt("/home/activities/hiking", State.NavigationWithMap);
         Assert.Equal(980f, ZoneHeight);
         Assert.Equal(3, Pages());
-        Assert.True(lLake.activeSelf);
+        Assert.Equal("chapels,lake_tour", Shown());
 
         Click(cFiches + "MapButton");
         AssertAt("/home/activities/hiking", State.NavigationDataResult);
