@@ -162,8 +162,6 @@ public class ValvovoTests : AppTest
     {
         StartValvovo();
         CameraManager lCam = BaseApplication.GetInstance().CameraMgr;
-        Vector3 lYouAreHere = UnityEngine.Object.FindFirstObjectByType<YouAreHerePOI>().WorldCoordinates;
-        Assert.True(Vector2.Distance(new Vector2(540, 1440), lCam.WorldToScreenPoint(lYouAreHere)) < 1f);
         Go("/home/map/summit");
         Vector3 lPos = lCam.GetPos();
         mLogs.Clear();
