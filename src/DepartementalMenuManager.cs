@@ -97,7 +97,7 @@ public class DepartementalMenuManager : MenuManager
             ShowOnMap(mCurrentMenu.CurrentData, false);
             lClose = mCurrentMenu.OnClose();
         }
-        mCurrentMenu = lNode != null ? Open(CreateMenu(lNode, lNavigation.Find("MenuZone"), lNode.Behaviour.MainTemplate, "default")) : null;
+        mCurrentMenu = lNode != null ? CreateMenu(lNode, lNavigation.Find("MenuZone"), lNode.Behaviour.MainTemplate, "default") : null;
         KeepOnMap(lNode);
         StartCoroutine(ShowOnMapAfter(lClose, mCurrentMenu));
     }
@@ -157,7 +157,7 @@ public class DepartementalMenuManager : MenuManager
         StartCoroutine(lAnims.DoAnimation());
     }
 
-    /// <summary>L'objet de la carte du menu pMenu, montré une fois fermé le menu qu'il remplace (pClose), s'il est encore ouvert</summary>
+    /// <summary>Le menu pMenu et son objet de la carte, ouverts une fois fermé le menu qu'il remplace (pClose), s'il est encore le menu courant</summary>
     private IEnumerator ShowOnMapAfter(IEnumerator pClose, IMenu<InfosEnum, InfosEnum> pMenu)
     {
         if (pClose != null)
@@ -167,6 +167,7 @@ public class DepartementalMenuManager : MenuManager
         if (pMenu != null && pMenu == mCurrentMenu)
         {
             ShowOnMap(pMenu.CurrentData, true);
+            Open(pMenu);
         }
     }
 

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Liste de fiches du template Valvovo (template "VtkFicheList") : la liste paginée PagedListMenu.
-/// Dans le Valvovo, son bouton MapButton affiche ou masque la carte (ValvovoMenuManager.SwitchMapNavigation) ; avec la carte, ses enfants y sont montrés.
+/// Dans le Valvovo, son bouton MapButton affiche ou masque la carte (ValvovoMenuManager.SwitchMapNavigation) ; avec la carte (hors du Valvovo, toujours là), ses enfants y sont montrés.
 /// </summary>
 public class VtkFicheList : PagedListMenu
 {
@@ -42,28 +42,22 @@ public class VtkFicheList : PagedListMenu
     /// <summary>À l'ouverture, le menu précédent fermé : ses enfants dans leur groupe de Disp3D, sur la carte s'il est affiché</summary>
     public override IEnumerator OnOpen()
     {
-        if (Mgr != null)
-        {
-            BaseApplication.GetInstance().Disp3D.AddGroup(CurrentData.Url, CurrentData.Children);
-            ShowChildrenOnMap();
-        }
+        BaseApplication.GetInstance().Disp3D.AddGroup(CurrentData.Url, CurrentData.Children);
+        ShowChildrenOnMap();
         yield return base.OnOpen();
     }
 
     public override IEnumerator OnClose()
     {
-        if (Mgr != null)
-        {
-            BaseApplication.GetInstance().Disp3D.HideData(CurrentData.Children, CurrentData.Url);
-            BaseApplication.GetInstance().Disp3D.RemoveGroup(CurrentData.Url, CurrentData.Children);
-        }
+        BaseApplication.GetInstance().Disp3D.HideData(CurrentData.Children, CurrentData.Url);
+        BaseApplication.GetInstance().Disp3D.RemoveGroup(CurrentData.Url, CurrentData.Children);
         return base.OnClose();
     }
 
-    /// <summary>Les enfants sur la carte quand elle est affichée (état NavigationWithMap), cachés sinon</summary>
+    /// <summary>Les enfants sur la carte quand elle est affichée (état NavigationWithMap ; hors du Valvovo, toujours), cachés sinon</summary>
     private void ShowChildrenOnMap()
     {
-        if (Mgr.CurrentState == ValvovoMenuManager.State.NavigationWithMap)
+        if (Mgr == null || Mgr.CurrentState == ValvovoMenuManager.State.NavigationWithMap)
         {
             BaseApplication.GetInstance().Disp3D.ShowData(CurrentData.Children, CurrentData.Url);
         }

@@ -61,6 +61,14 @@ public class DepartementalTests : AppTest
     {
         StartDepartemental();
         Click(cHome + "Menus/Item(Clone)", "/home");
+        // une liste ouverte d'une autre liste : ses objets sur la carte, une fois fermée celle qu'elle remplace
+        bool Shown(string pId) => DataManager.GetInstance().GetNode(pId).MapObject.gameObject.activeSelf;
+        Mgr.NavigateTo("/home/activities");
+        Engine.Run(15);
+        Assert.True(Shown("dog_trail"));
+        Mgr.NavigateTo("/home/map");
+        Engine.Run(15);
+        Assert.Equal((true, true, false), (Shown("summit"), Shown("ridge_trail"), Shown("dog_trail")));
         Mgr.NavigateTo("lake_tour");
         Engine.Run(15);
         Assert.Equal("/home/activities/hiking/lake_tour", Mgr.CurrentUrl);
