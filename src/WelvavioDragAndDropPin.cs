@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Epingle (objet du monde de ce nom, d'abord sur la borne) : un doigt posé dans la vue de la carte près d'elle la déplace
-/// sur le sol, la carte immobile, et levé la pose (OnPositionSet).
+/// sur le sol, la carte immobile, et levé la pose (OnPositionSet). Un doigt tenu par une autre épingle ne la prend pas.
 /// </summary>
 public class WelvavioDragAndDropPin : MonoBehaviour
 {
@@ -46,7 +46,8 @@ public class WelvavioDragAndDropPin : MonoBehaviour
         foreach (Touch lTouch in Input.touches)
         {
             if (lTouch.phase == TouchPhase.Began && mFinger < 0 && Activate && mPin.activeSelf && lCamera.GetCamera().pixelRect.Contains(lTouch.position)
-                && Vector2.Distance(lTouch.position, lCamera.GetCamera().WorldToScreenPoint(mPin.transform.position)) < cPickRadius)
+                && Vector2.Distance(lTouch.position, lCamera.GetCamera().WorldToScreenPoint(mPin.transform.position)) < cPickRadius
+                && !Array.Exists(FindObjectsByType<WelvavioDragAndDropPin>(FindObjectsSortMode.None), p => p.mFinger == lTouch.fingerId))
             {
                 mFinger = lTouch.fingerId;
                 TouchManager.Instance.Deactivate();

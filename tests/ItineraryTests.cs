@@ -148,6 +148,16 @@ public class ItineraryTests : AppTest
         Click(cSearch + "Calculate");
         Assert.Equal((true, true), (mLogs.Contains("la destination oh !"), mLogs.Contains("le départ oh !")));
         Assert.Null(mMobility.LastResearchInfo);
+
+        // l'épingle du départ posée sur celle de l'arrivée : un doigt n'en déplace ensuite qu'une
+        Vector2 ScreenOf(string pPin) => App.CameraMgr.GetCamera().WorldToScreenPoint(Engine.Find(pPin).transform.position);
+        Engine.Drag(new[] { ScreenOf("DeparturePin") }, new[] { ScreenOf("DestinationPin") }, 10);
+        Engine.Run(10);
+        Assert.True(Vector2.Distance(ScreenOf("DeparturePin"), ScreenOf("DestinationPin")) < 1f);
+        string[] lPins = { "DeparturePin", "DestinationPin" };
+        Vector3[] lBefore = lPins.Select(p => Engine.Find(p).transform.position).ToArray();
+        DragPin();
+        Assert.Single(lPins.Where((p, i) => Engine.Find(p).transform.position != lBefore[i]));
     }
 
     [Fact]
