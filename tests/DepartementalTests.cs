@@ -81,7 +81,7 @@ public class DepartementalTests : AppTest
         Engine.Run(15);
         Mgr.NavigateTo("chapel");
         Engine.Run(30);
-        Assert.True(DataManager.GetInstance().GetNode("chapel").MapObject.gameObject.activeSelf);
+        Assert.True(Shown("chapel"));
 
         Click(cNav + "Breadcrumbs/IconBreadcrumb(Clone)", "/home/activities");
         Assert.Equal(2, Engine.Find(cNav + "Breadcrumbs").transform.childCount);
