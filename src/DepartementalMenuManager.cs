@@ -24,6 +24,7 @@ public class DepartementalMenuManager : MenuManager
     private int mPage;
     private bool mReduced;
     private IMenu<InfosEnum, InfosEnum> mCurrentMenu;
+    private bool mIsNavigating;
     #endregion
 
     /// <summary>Échelle de l'écran à la taille de référence de la vue (1920x1080)</summary>
@@ -66,6 +67,10 @@ public class DepartementalMenuManager : MenuManager
     public override void NavigateTo(string pUrl)
     {
         Debug.Log("Navigate to : " + pUrl);
+        if (mIsNavigating)
+        {
+            return;
+        }
         DataNode lNode = DataManager.GetInstance().GetNode(pUrl);
         if (lNode == null && pUrl != StartArbo)
         {
@@ -99,6 +104,7 @@ public class DepartementalMenuManager : MenuManager
         }
         mCurrentMenu = lNode != null ? CreateMenu(lNode, lNavigation.Find("MenuZone"), lNode.Behaviour.MainTemplate, "default") : null;
         KeepOnMap(lNode);
+        mIsNavigating = true;
         StartCoroutine(ShowOnMapAfter(lClose, mCurrentMenu));
     }
 
@@ -164,6 +170,7 @@ public class DepartementalMenuManager : MenuManager
         {
             yield return pClose;
         }
+        mIsNavigating = false;
         if (pMenu != null && pMenu == mCurrentMenu)
         {
             ShowOnMap(pMenu.CurrentData, true);

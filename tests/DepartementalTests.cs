@@ -67,7 +67,9 @@ public class DepartementalTests : AppTest
         Engine.Run(15);
         Assert.True(Shown("dog_trail"));
         Mgr.NavigateTo("/home/map");
-        Engine.Run(15);
+        Engine.Run(1);
+        // un retour demandé avant que la liste remplacée soit fermée est ignoré
+        Click(cNav + "Back", "/home/map");
         Assert.Equal((true, true, false), (Shown("summit"), Shown("ridge_trail"), Shown("dog_trail")));
         Mgr.NavigateTo("lake_tour");
         Engine.Run(15);
