@@ -163,7 +163,7 @@ public class DepartementalMenuManager : MenuManager
         StartCoroutine(lAnims.DoAnimation());
     }
 
-    /// <summary>Le menu pMenu et son objet de la carte, ouverts une fois fermé le menu qu'il remplace (pClose), s'il est encore le menu courant</summary>
+    /// <summary>Le menu pMenu et son objet de la carte, ouverts une fois fermé le menu qu'il remplace (pClose)</summary>
     private IEnumerator ShowOnMapAfter(IEnumerator pClose, IMenu<InfosEnum, InfosEnum> pMenu)
     {
         if (pClose != null)
@@ -171,7 +171,7 @@ public class DepartementalMenuManager : MenuManager
             yield return pClose;
         }
         mIsNavigating = false;
-        if (pMenu != null && pMenu == mCurrentMenu)
+        if (pMenu != null)
         {
             ShowOnMap(pMenu.CurrentData, true);
             Open(pMenu);
