@@ -168,6 +168,7 @@ public class BaseApplication : MonoBehaviour
         {
             Destroy(lGO);
         }
+        Destroy(renderTexture3D);
         Destroy(gameObject);
         mInstance = (BaseApplication)new GameObject(pAppType.Name).AddComponent(pAppType);
     }

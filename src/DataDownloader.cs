@@ -37,6 +37,7 @@ public class DataDownloader
 
         Directory.CreateDirectory(jsonDirPath);
 
+        noError = true;
         List<string> urlData = Config.Flux.GetDataUrl(language);
         if (urlData.Count == 0)
         {
@@ -88,7 +89,7 @@ public class DataDownloader
             UnityEngine.Debug.Log("urls : " + url);
             LoadingManager.SetInfo("Téléchargements des données (00%)");
             yield return null;
-            var webRequest = UnityWebRequest.Get(url);
+            using var webRequest = UnityWebRequest.Get(url);
             webRequest.timeout = timeOut;
             var waiter = webRequest.SendWebRequest();
             while (!waiter.isDone)
@@ -100,7 +101,7 @@ public class DataDownloader
             noError &= webRequest.result == UnityWebRequest.Result.Success;
             string dateString = DateTime.Now.ToString("yyyyMMdd");
             var filename = dateString + nameFile + urlIndex.ToString() + ".json";
-            if (noError)
+            if (webRequest.result == UnityWebRequest.Result.Success)
             {
                 LoadingManager.SetInfo("Ecritures des fichiers");
                 yield return null;
@@ -134,6 +135,7 @@ public class DataDownloader
         }
 
         yield return null;
+        noError = true;
         if (!Config.IsDemoMachine() || Directory.GetFiles(jsonDirPath).Length == 0)
         {
             yield return CoroutineObject.GetInstance().StartCoroutine(DownloadFiles(jsonDirPath, urls, "_styles_"));

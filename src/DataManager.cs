@@ -324,6 +324,10 @@ public class DataManager
 
     private void DuplicateData(DataNode nodeToCopy, string url, string language, DataNode parent, string snap)
     {
+        if (nodeToCopy == null)
+        {//copy_id d'un item absent (ou chargé après) : pas de copie
+            return;
+        }
         string id = nodeToCopy.Id + "_";
         url += "/" + id;
         DataNode newCopy = new DataNode(id, url, nodeToCopy.JSONNode, nodeToCopy.Name, snap);

@@ -193,13 +193,14 @@ public class Displayer3D
         {
             for (int i = 0; i < pNode.Children.Count; i++)
             {
-                HideData(pNode.Children[i], true);
+                HideData(pNode.Children[i], true, id);
             }
         }
     }
 
     public void HideAllExcept(List<DataNode> toShow, string id = null)
     {
+        toShow = new List<DataNode>(toShow);
         toShow.AddRange(GetIgnoreData(id));
         if (BaseApplication.GetModule<POIModule>(out var poiModule))
         {

@@ -39,7 +39,7 @@ class FontManager
         UnityEngine.Debug.Log(startInfo.Arguments);
         startInfo.UseShellExecute = true;
         startInfo.Verb = "runas";
-        System.Diagnostics.Process.Start(startInfo);
+        System.Diagnostics.Process.Start(startInfo)?.Dispose();
     }
     #endregion
 }

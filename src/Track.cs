@@ -406,6 +406,12 @@ public class Selector : MonoBehaviour
 
         //on met la position de l'objet animé à la pos de départ de la trace
         transform.position = track[0];
+        //une trace d'un seul point : le sélecteur reste sur ce point
+        enabled = track.Length > 1;
+        if (!enabled)
+        {
+            return;
+        }
 
         float segLength = 0f;
         for (int i = 1; i < track.Length; i++)

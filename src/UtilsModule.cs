@@ -59,5 +59,6 @@ public static class UtilsModule
             }
         }
         File.WriteAllBytes(lPath, lTexture.EncodeToPNG());
+        UnityEngine.Object.Destroy(lTexture);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,8 +23,6 @@ public abstract class AppTest : EngineTest
                 Directory.Delete(lPath, true);
             }
         }
-        // un nouveau processus : DataDownloader garde son état d'erreur d'un démarrage à l'autre
-        typeof(DataDownloader).GetField("noError", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
     }
 
     public override void Dispose()

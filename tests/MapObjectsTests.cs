@@ -135,6 +135,11 @@ public class MapObjectsTests : AppTest
         lDisp.ShowData(Node("pasture"));
         lDisp.HideAllExcept(new List<DataNode> { Node("pasture") }, "fiche");
         Assert.Equal(new[] { false, false, true }, Shown());
+        // les enfants d'une donnée cachée pour son groupe : ceux du groupe aussi
+        lDisp.ShowData(lSummit, "fiche");
+        lDisp.HideData(lMap, true, "fiche");
+        Assert.Equal(new[] { false, false, false }, Shown());
+        lDisp.ShowData(Node("pasture"));
         lDisp.RemoveGroup("fiche", lSummit);
         lDisp.ShowData(Node("summit"));
         Assert.Equal(new[] { true, false, true }, Shown());
@@ -176,6 +181,18 @@ public class MapObjectsTests : AppTest
 
         Assert.True(lTracks.Unselect(Node("ridge_trail")));
         AssertColor(lMain, lRenderer.material.color);
+    }
+
+    [Fact]
+    public void Selector_OfATrackOfOnePointStaysOnIt()
+    {
+        // deux points à moins d'un mètre : la trace n'en garde qu'un
+        DataNode lData = new DataNode("dot", "/dot", SimpleJSON.JSON.Parse("{\"behaviour\": {\"world\": {\"geometry\": {\"type\": \"LineString\", \"coordinates\": [[911000, 6451000], [911000.5, 6451000]]}}}}"), "Dot", "-1");
+        Track lTrack = (Track)MapObject.CreateMapObject(lData.Behaviour.WorldNode, lData, lData.Behaviour.WorldStyle);
+        Selector lSelector = Object.Instantiate(Resources.Load<GameObject>("Selector")).GetComponent<Selector>();
+        lSelector.SetTrack(lTrack);
+        Engine.Run(2);
+        AssertNear(lTrack.Points[0], lSelector.transform.position);
     }
 
     [Fact]

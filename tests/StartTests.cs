@@ -58,7 +58,7 @@ public class StartTests : AppTest
         Assert.Equal(new[] { "discover", "castle", "lake" }, lDiscover.ConvertAll(n => n.Id));
 
         string lModuleFile = Path.Combine(Path.GetTempPath(), "module-" + Guid.NewGuid() + ".json");
-        File.WriteAllText(lModuleFile, "{\"menu\": [{\"id\": \"lines\", \"name\": \"Lignes\", \"menu\": [{\"id\": \"line1\", \"name\": \"Ligne 1\"}]}]}");
+        File.WriteAllText(lModuleFile, "{\"menu\": [{\"id\": \"lines\", \"name\": \"Lignes\", \"menu\": [{\"id\": \"ghost\", \"copy_id\": \"absent\"}, {\"id\": \"line1\", \"name\": \"Ligne 1\"}]}]}");
         CoroutineObject.GetInstance().StartCoroutine(lData.LoadFileFromModule(lModuleFile));
         Engine.Run(20);
         Assert.Equal("/lines/line1", lData.GetNode("line1").Url);
@@ -75,6 +75,8 @@ public class StartTests : AppTest
         StartApplication(c => c.Replace("\"demo_machine\": false", "\"demo_machine\": true"));
         Assert.True(File.Exists(lOld));
         Assert.False(File.Exists(Path.Combine(Application.streamingAssetsPath, "json-fr", mToday + "_data_0.json")));
+        // l'anglais, absent, est téléchargé
+        Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "json-en", mToday + "_data_0.json")));
         Assert.Equal("Ancien", DataManager.GetInstance().GetNode("old", "fr").Name);
     }
 
