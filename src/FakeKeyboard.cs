@@ -72,7 +72,7 @@ public class FakeKeyboard : MonoBehaviour
                     _isFirst = false;
             }
         }
-        if ((targetField.text.Length > 0) && (delta > 0.5f))
+        if (targetField.text.Length > 0)
         {
             if (targetField.text.Length > 0)
             {
@@ -89,7 +89,7 @@ public class FakeKeyboard : MonoBehaviour
                         correctIndex = targetField.text.Length - 1;
 
                     if (correctIndex < 0)
-                        correctIndex = 0;
+                        return;
                     try
                     {
                         string newText = targetField.text.Remove(correctIndex, 1);

@@ -33,7 +33,7 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
         transform.GetComponentInChildren<Image>().color = lBackgroundColor;
 
         // Photo and Videos
-        CoroutineObject.GetInstance().StartCoroutine(SetPhotoAndVideo());
+        StartCoroutine(SetPhotoAndVideo());
 
         // Set simulation
         if (CurrentData.ModulesNode[ModulesInfos.simulation.Value] == null || CurrentData.ModulesNode[ModulesInfos.simulation.Value].AsBool)
@@ -266,7 +266,7 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
             if (lStyle != null && lStyle.InfoExist(LabelStyle.Icon.Value) && lStyle.InfoExist(LabelStyle.Text.Value))
             {
                 string lValue = lStyle.GetString(LabelStyle.Text);
-                lListDico.Add(lValue, lStyle.GetSprite(LabelStyle.Icon));
+                lListDico[lValue] = lStyle.GetSprite(LabelStyle.Icon);
             }
         }
 

@@ -140,6 +140,7 @@ public class ImageAndTextPopup : MonoBehaviour, IMenu<ImageAndTextPopupStyle, Im
                 if (!MediaManager.GetInstance().IsVideo(url))
                 {
                     image.sprite = MediaManager.GetInstance().GetSprite(url.Value, FilterMode.Trilinear, TextureWrapMode.Clamp);
+                    break;
                 }
             }
         }

@@ -25,6 +25,9 @@ public class UIAnim_ChangeColor : UIAnimation
     /// <returns></returns>
     public override IEnumerator DoAnimation()
     {
+        // Wait
+        yield return new WaitForSecondsRealtime(Delay);
+
         // Prepare interpolation
         float lStartTime = Time.time;
         float lTime = 0f;

@@ -63,7 +63,7 @@ public class UIAnim_ChangeScale : UIAnimation
 
             if (lStartScale.x > TargetScale.x || lStartScale.y > TargetScale.y)
             {
-                lNewScale = Vector2.Lerp(lStartScale, TargetScale, lTime);
+                lNewScale = Vector3.Lerp(lStartScale, TargetScale, lTime);
             }
 
             if (lStartScale != TargetScale)

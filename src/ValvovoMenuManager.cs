@@ -282,7 +282,7 @@ public class ValvovoMenuManager : MenuManager
             }
             else
             {
-                Debug.LogError("Can't instantiate : " + lCurrentNode.Name + " : " + lCurrentNode.Behaviour.MainTemplate);
+                Debug.LogError("Can't instantiate : " + url + " : VtkMenuChoice");
             }
         }
 

@@ -535,6 +535,8 @@ public class VtkWeatherPopup : MonoBehaviour
         anims.AddAnimation(new UIAnim_GoToPosition(0.3f, backgroundRT, new Vector3(0, -1000, 0)));
         yield return anims.DoAnimation();
 
+        if (BaseApplication.GetModule<WeatherModule>(out var wm))
+            wm.WeatherUpdated -= UpdateInfo;
         Destroy(gameObject);
     }
 

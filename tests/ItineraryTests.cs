@@ -122,6 +122,19 @@ public class ItineraryTests : AppTest
     }
 
     [Fact]
+    public void Keyboard_BackspaceAtTheStartDeletesNothing()
+    {
+        StartValvovo();
+        Type("Departure", "AB");
+        InputField lField = Engine.Find(cSearch + "Departure/Field").GetComponent<InputField>();
+        lField.caretPosition = 0;
+        Engine.Step();
+        Vector2 lKey = Engine.Find(cSearch + "Keyboard/TouchBackspace").transform.position;
+        Engine.Drag(new[] { lKey }, new[] { lKey }, 1);
+        Assert.Equal("AB", lField.text);
+    }
+
+    [Fact]
     public void Addresses_ProposedSelectedPinDraggedAndRequired()
     {
         StartValvovo();

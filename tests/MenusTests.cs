@@ -88,6 +88,23 @@ public class MenusTests : AppTest
     }
 
     [Fact]
+    public void FicheRando_TwoLabelsOfTheSameTextShownOnce()
+    {
+        StartValvovo();
+        Node("lake_tour").ContentNode["labels"].Add("LabelFamily");
+        Component lFiche = Open("lake_tour", "VtkFicheRando");
+        Assert.Equal(new[] { "En famille", "Point de vue" }, lFiche.transform.Find("ImageAndTextGridBloc").GetComponentsInChildren<ImageAndTextBloc>().Select(b => b.GetComponentInChildren<Text>().text));
+    }
+
+    [Fact]
+    public void BalisageBloc_CreatedAndFilled()
+    {
+        BalisageBloc lBloc = BalisageBloc.Create();
+        lBloc.SetInfos("Balisage jaune", null, null, null, null, "PR");
+        Assert.Equal(("Balisage jaune", "PR"), (Text(lBloc, "CompleteText"), Text(lBloc, "Image/BalisageIcon/BalisageText")));
+    }
+
+    [Fact]
     public void ListMenus_SortByKeyOrderThenSortByAndPack()
     {
         StartValvovo();

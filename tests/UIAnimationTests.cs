@@ -57,6 +57,15 @@ public class UIAnimationTests : EngineTest
     }
 
     [Fact]
+    public void ChangeScale_ShrinksKeepingItsDepth()
+    {
+        RectTransform lRect = CreateUI("Panel", new Vector2(10, 10));
+        lRect.localScale = new Vector3(2, 2, 1);
+        Play(new UIAnim_ChangeScale(0.5f, lRect, Vector3.one, InterpolationType.Lerp).DoAnimation(), 0.7f);
+        Assert.Equal(Vector3.one, lRect.localScale);
+    }
+
+    [Fact]
     public void Slide_MovesAlongItsOrientation()
     {
         RectTransform lRect = CreateUI("Panel", new Vector2(10, 10));
@@ -76,6 +85,18 @@ public class UIAnimationTests : EngineTest
         Play(new UIAnim_ChangeColor(lRect, 1f, Color.black).DoAnimation(), 0.5f);
         Assert.InRange(lImage.color.r, 0.4f, 0.6f);
         RunSeconds(0.6f);
+        Assert.Equal(Color.black, lImage.color);
+    }
+
+    [Fact]
+    public void ChangeColor_StartsAfterItsDelay()
+    {
+        RectTransform lRect = CreateUI("Panel", new Vector2(10, 10));
+        Image lImage = lRect.gameObject.AddComponent<Image>();
+        lImage.color = Color.white;
+        Play(new UIAnim_ChangeColor(lRect, 1f, Color.black, false, 1f).DoAnimation(), 0.5f);
+        Assert.Equal(Color.white, lImage.color);
+        RunSeconds(1.6f);
         Assert.Equal(Color.black, lImage.color);
     }
 

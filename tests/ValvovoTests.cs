@@ -352,6 +352,21 @@ public class ValvovoTests : AppTest
     }
 
     [Fact]
+    public void WeatherPopup_ClosedNoLongerUpdated()
+    {
+        StartValvovo();
+        Click(cRoot + "WeatherZone");
+        Text lTemp = Engine.Find(cRoot + "VtkWeatherPopup(Clone)/Background/Current/Temp").GetComponent<Text>();
+        Click(cRoot + "VtkWeatherPopup(Clone)");
+        lTemp.text = "";
+        BaseApplication.GetModule(out WeatherModule lWeather);
+        bool lUpdated = false;
+        lWeather.WeatherUpdated += (s, e) => lUpdated = true;
+        Play(lWeather.Setup(null, null), 2);
+        Assert.Equal((true, ""), (lUpdated, lTemp.text));
+    }
+
+    [Fact]
     public void Statistics_OneLinePerNavigationWithItsDate()
     {
         File.Delete(StatisticModule.FilePath);
