@@ -59,6 +59,7 @@ public class InstantSystemModule : MonoBehaviour, IModule
         string jsonFilepath = "";
         foreach (var data in isNodesAndInfos)
         {
+            if (!linesNodeByUrl.ContainsKey(data.Value.baseURL)) continue;
             jsonFilepath = Path.Combine(mediaManager.MediaFolder, $"created_{String.Concat(data.Key.Name.Split(Path.GetInvalidFileNameChars()))}_{pLanguage}.json");
             yield return CreateJSONFile(data.Key, data.Value, jsonFilepath);
             fileToLoad.Add(jsonFilepath);
@@ -374,7 +375,6 @@ public class InstantSystemModule : MonoBehaviour, IModule
                         currentResult["behaviour"]["world"]["geometry"] = geometryNode;
                         currentResult["id"] = currentResult["id"].Value + "_return";
 
-                        currentResult["content"] = new JSONObject();
                         currentResult["content"]["direction"] = returnDirection["display"];
 
                         CreateStopPoints(returnDirection, currentResult);
@@ -593,6 +593,7 @@ public class InstantSystemModule : MonoBehaviour, IModule
         using (UnityWebRequest request = new UnityWebRequest(baseURL, "GET"))
         {
             yield return SendRequest(request, baseURL, key);
+            if (request.result != UnityWebRequest.Result.Success) yield break;
             JSONNode list = JSON.Parse(request.downloadHandler.text);
 
             GPSCoords centerCoord = Config.Other.TabCoord;
@@ -632,6 +633,7 @@ public class InstantSystemModule : MonoBehaviour, IModule
             using (UnityWebRequest request = new UnityWebRequest(url, "GET"))
             {
                 yield return SendRequest(request, url, key);
+                if (request.result != UnityWebRequest.Result.Success) continue;
                 var tmp = request.downloadHandler.text;
                 Debug.Log(tmp);
                 JSONNode list = JSON.Parse(tmp);

@@ -61,7 +61,7 @@ public class WelvavioDragAndDropPin : MonoBehaviour
             {
                 mPin.transform.position = lGround;
             }
-            if (lTouch.phase == TouchPhase.Ended)
+            if (lTouch.phase == TouchPhase.Ended || lTouch.phase == TouchPhase.Canceled)
             {
                 mFinger = -1;
                 TouchManager.Instance.Activate();

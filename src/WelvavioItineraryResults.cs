@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,13 +14,14 @@ public class WelvavioItineraryResults : MonoBehaviour
 
     List<MobilityModule.Itinerary> _itineraries = new List<MobilityModule.Itinerary>();
     RectTransform _menu;
+    Coroutine _creation;
 
     public void Init()
     {
         _menu = GetComponent<RectTransform>();
         InitModesButtons();
 
-        CoroutineObject.GetInstance().StartCoroutine(CreateItineraryButtonAndTrack());
+        _creation = CoroutineObject.GetInstance().StartCoroutine(CreateItineraryButtonAndTrack());
     }
 
     private void InitModesButtons()
@@ -68,7 +70,7 @@ public class WelvavioItineraryResults : MonoBehaviour
         }
 
         bool firstFound = false;
-        foreach (MobilityModule.Itinerary iti in _itineraries)
+        foreach (MobilityModule.Itinerary iti in _itemsByItineraries.Keys)
         {
             bool show = iti.Modes.Contains(_selectedMode);
             _itemsByItineraries[iti].gameObject.SetActive(show);
@@ -141,6 +143,8 @@ public class WelvavioItineraryResults : MonoBehaviour
             initMode = MobilityModule.Itinerary.Mode.BIKE;
             if (!timeByMode.ContainsKey(initMode))
                 initMode = MobilityModule.Itinerary.Mode.WALK;
+            if (!timeByMode.ContainsKey(initMode) && timeByMode.Count > 0)
+                initMode = timeByMode.Keys.First();
         }
 
 
@@ -149,7 +153,7 @@ public class WelvavioItineraryResults : MonoBehaviour
 
     void ItineraryClicked(MobilityModule.Itinerary pIt)
     {
-        foreach (MobilityModule.Itinerary it in _itineraries)
+        foreach (MobilityModule.Itinerary it in _itemsByItineraries.Keys)
         {
             ItineraryMenuItem itiMenuItem = (_itemsByItineraries[it].GetComponent<ItineraryMenuItem>());
             if (it == pIt)
@@ -168,7 +172,10 @@ public class WelvavioItineraryResults : MonoBehaviour
     public void ClearResultsAndReset()
     {
         _selectedMode = MobilityModule.Itinerary.Mode.BUS;//hack pour forcer la reselection qui re-affiche les itineraires
+        CoroutineObject.GetInstance().StopCoroutine(_creation);
 
+        foreach (Button b in _buttonsByModes.Values)
+            b.onClick.RemoveAllListeners();
         _buttonsByModes.Clear();
         _textByModes.Clear();
         foreach (KeyValuePair<MobilityModule.Itinerary, RectTransform> kp in _itemsByItineraries)

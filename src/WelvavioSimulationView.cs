@@ -98,6 +98,12 @@ public class WelvavioSimulationView : MonoBehaviour
         StartCoroutine(SwitchSimulationStop());
     }
 
+    void OnDestroy()
+    {
+        if (BaseApplication.GetModule(out SimulationModuleV2 simMod))
+            simMod.simulationEnded -= SimMod_simulationEnded;
+    }
+
     void PlayClick()
     {
         if (BaseApplication.GetModule(out SimulationModuleV2 simMod))

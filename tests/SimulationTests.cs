@@ -148,6 +148,19 @@ public class SimulationTests : AppTest
     }
 
     [Fact]
+    public void ClosedView_NoLongerListensToTheSimulationEnd()
+    {
+        var lErrors = CaptureLog(LogType.Error);
+        Click("Back");
+        Engine.Step();
+        Assert.Null(Engine.Find(cView.TrimEnd('/')));
+        Sim.SetSpeedFactor(16f);
+        Sim.Play();
+        Assert.True(Engine.RunUntil(() => !Sim.isPlaying, 900));
+        Assert.Empty(lErrors);
+    }
+
+    [Fact]
     public void Chart_PointAtStartEndAndOutside()
     {
         Chart lChart = CreateUI("Chart", new Vector2(800, 200)).gameObject.AddComponent<Chart>();

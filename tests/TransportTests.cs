@@ -124,7 +124,7 @@ public class TransportTests : AppTest
         Assert.Contains("Ligne de bus VLV|9 introuvable.", lErrors);
         Assert.Equal(new[] { "VLV:2" }, Node("t1").Children.Select(n => n.Id));
 
-        RunSetup("t2", lConfig + "\"wrong\"}");
+        Assert.True(RunSetup("t2", lConfig + "\"wrong\"}"));
         Assert.Contains(lErrors, e => e.Contains("{\"error\":\"Invalid API key\"}") && e.EndsWith("L’accès au serveur vous a été refusé."));
         Assert.Null(Node("t2"));
     }
