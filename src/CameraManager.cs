@@ -143,7 +143,7 @@ public class CameraManager : MonoBehaviour
     public float Radius()
     {
         Vector3 pos;
-        world.RaycastOnTerrain(cam.ScreenPointToRay(lradiusVec), out pos);
+        world.RaycastOnTerrain(cam.ViewportPointToRay(lradiusVec), out pos);
         return Vector3.Distance(pos, CamCenterOnMap());
     }
 
@@ -493,7 +493,7 @@ public class CameraManager : MonoBehaviour
 
     public void ForwardTranslate(float zoomValue, bool allowSlinding = true)
     {
-        transform.Translate(this.transform.forward * zoomValue);
+        transform.Translate(this.transform.forward * zoomValue, Space.World);
         // Collision with world terrain
         this.ApplyTerrainCollision(minAltitudeAboveTerrain, allowSlinding);
 
@@ -1056,9 +1056,10 @@ public class CameraManager : MonoBehaviour
 
     public void AbortRotAroundAnimation()
     {
-        if(!animateOriCompleted)
+        if(!animateOriCompleted && rotAroundAnimationCoroutine != null)
         {
             this.StopCoroutine(rotAroundAnimationCoroutine);
+            rotAroundAnimationCoroutine = null;
             this.baseOrientation = this.cam.transform.rotation;
             this.animateOriCompleted = true;
         }
@@ -1093,6 +1094,7 @@ public class CameraManager : MonoBehaviour
         }
 
         baseOrientation = cam.transform.rotation;
+        rotAroundAnimationCoroutine = null;
         animateOriCompleted = true;
     }
 #endregion

@@ -112,7 +112,8 @@ public class DistanceMatrix
 
         //initialise arrays and matrix of ints or floats
         count = pts_x.Length;
-        maxCount = count * 2 - 1; //max size if every cell is deleted but one
+        maxCount = Math.Max(count * 2 - 1, 0); //max size if every cell is deleted but one
+        minDist = float.MaxValue;
         identifiers = new int[maxCount];
         enabled = new bool[maxCount];
         xs = new float[maxCount];
@@ -162,6 +163,7 @@ public class DistanceMatrix
     /// <param name="pts_z">The array of float representing z coordinates for a list of points</param>
     public void ComputeAllThreaded(float[] pts_x, float[] pts_y, float[] pts_z)
     {
+        computingThread?.Join();
         computingThread = new Thread(ComputeAllWorker);
         if (pts_x.Length != pts_y.Length || pts_x.Length != pts_z.Length)
         {
@@ -171,7 +173,8 @@ public class DistanceMatrix
 
         //initialise arrays and matrix of ints or floats
         count = pts_x.Length;
-        maxCount = count * 2 - 1; //max size if every cell is deleted but one
+        maxCount = Math.Max(count * 2 - 1, 0); //max size if every cell is deleted but one
+        minDist = float.MaxValue;
         identifiers = new int[maxCount];
         enabled = new bool[maxCount];
         xs = new float[maxCount];
@@ -182,6 +185,7 @@ public class DistanceMatrix
         Array.Copy(pts_y, ys, count);
         Array.Copy(pts_z, zs, count);
         dMatrix = new float[maxCount][]; //matrix at full size
+        setupDone = false;
 
         if (!computingThread.IsAlive)
         {
@@ -314,7 +318,7 @@ public class DistanceMatrix
     /// <param name="z"></param>
     public void AddItem(int ident, float x, float y, float z)
     {
-        if (count + 1 >= maxCount)
+        if (count >= maxCount)
         {
             Debug.LogError("cannot add item, maxCount reached");
             return;

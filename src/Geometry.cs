@@ -24,7 +24,7 @@ public static class Geometry
                 bool b = Intersects(p, pEdX, lines[l][i], lines[l][i + 1]);
                 if (HorizRightIntersects(p, lines[l][i], lines[l][i + 1]))
                 {
-                    if (p == new Vector3(175f, 0, 58f))
+                    if (debug && p == new Vector3(175f, 0, 58f))
                     {
                         Vector3 intersection = GetIntersectionVector3(p, pEdX, lines[l][i], lines[l][i + 1]);
                         GameObject go = GameObject.CreatePrimitive(PrimitiveType.Sphere);
@@ -345,7 +345,7 @@ public static class Geometry
             float sqrDistance;
             if (lineStart.x == lineEnd.x && lineStart.z == lineEnd.z)
             {
-                Vector2 v = new Vector2(lineEnd.x - lineStart.x, lineEnd.z - lineStart.z);
+                Vector2 v = new Vector2(points[i].x - lineStart.x, points[i].z - lineStart.z);
                 sqrDistance = Vector2.Dot(v, v);
             }
             else

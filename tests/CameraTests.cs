@@ -296,6 +296,21 @@ public class CameraTests : AppTest
     }
 
     [Fact]
+    public void ForwardTranslate_MovesStraightAlongTheView()
+    {
+        Vector3 lStart = Cam.GetPos();
+        Cam.ForwardTranslate(20);
+        Near(lStart + Cam.transform.forward * 20, Cam.GetPos(), 0.01f);
+    }
+
+    [Fact]
+    public void Radius_ReachesTheGroundUnderTheLeftEdgeOfTheView()
+    {
+        Assert.True(World.RaycastOnTerrain(Cam.ScreenPointToRay(new Vector2(0, 540)), out Vector3 lEdge));
+        Assert.Equal(Vector3.Distance(lEdge, Cam.CamCenterOnMap()), Cam.Radius(), 2);
+    }
+
+    [Fact]
     public void ObjectIsVisible_OnlyInFrontOfTheCameraAndOnScreen()
     {
         Transform lSummit = Obj("summit").gameObject.transform;

@@ -73,6 +73,27 @@ public class GeometryTests : EngineTest
     }
 
     [Fact]
+    public void DouglasPeuckerMaxCnt_OnAClosedContourKeepsTheFarthestPoint()
+    {
+        List<Vector3> lClosed = Square()[0];
+        Assert.Equal(new List<Vector3> { lClosed[0], lClosed[2], lClosed[4] }, Geometry.DouglasPeuckerMaxCnt_old(lClosed, 3));
+    }
+
+    [Fact]
+    public void DistanceMatrix_ThreadedRecomputationFindsTheNewMinimum()
+    {
+        float[] lZeros = { 0, 0, 0 };
+        DistanceMatrix lMatrix = new DistanceMatrix(new float[] { 0, 10, 10.5f }, lZeros, lZeros);
+        foreach (float[] lXs in new[] { new float[] { 0, 10, 10.5f }, new float[] { 0, 10, 30 } })
+        {
+            lMatrix.ComputeAllThreaded(lXs, lZeros, lZeros);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => lMatrix.setupDone, 5000));
+        }
+        Assert.Equal(10f, lMatrix.minDist, 4);
+        Assert.Equal(new[] { 0, 1 }, lMatrix.minDistIndices);
+    }
+
+    [Fact]
     public void DistanceMatrix_ComputesAddsAndDeletes()
     {
         DistanceMatrix lMatrix = new DistanceMatrix(new float[] { 0, 10, 10.5f }, new float[] { 0, 0, 0 }, new float[] { 0, 0, 0 });
@@ -110,7 +131,8 @@ public class GeometryTests : EngineTest
         Assert.Equal(0, lBad.count);
         DistanceMatrix lFull = new DistanceMatrix(new float[] { 0, 1 }, new float[] { 0, 0 }, new float[] { 0, 0 });
         lFull.AddItem(2, 5, 0, 0);
-        Assert.Equal(2, lFull.count);
+        lFull.AddItem(3, 6, 0, 0);
+        Assert.Equal(3, lFull.count);
         Assert.Equal(2, lErrors.Count);
     }
 
