@@ -111,6 +111,9 @@ public class ItineraryTests : AppTest
         Vector2 lKey = Engine.Find(cSearch + "Keyboard/TouchBackspace").transform.position;
         Engine.Drag(new[] { lKey }, new[] { lKey }, 20);
         Assert.Equal(("C", 0), (lField.text, lField.caretPosition));
+        // au début du champ, sans sélection : rien n'est effacé
+        Engine.Drag(new[] { lKey }, new[] { lKey }, 1);
+        Assert.Equal("C", lField.text);
 
         // l'espace s'écrit au curseur, la suite après lui : des adresses sont proposées
         Type("Destination", "SOMMET");
@@ -119,19 +122,6 @@ public class ItineraryTests : AppTest
         Assert.Equal("sommet cha", Field("Destination"));
         Type("Destination", "", 0);
         Assert.Equal("Sommet des Chaumes, Valvovo", Field("Destination"));
-    }
-
-    [Fact]
-    public void Keyboard_BackspaceAtTheStartDeletesNothing()
-    {
-        StartValvovo();
-        Type("Departure", "AB");
-        InputField lField = Engine.Find(cSearch + "Departure/Field").GetComponent<InputField>();
-        lField.caretPosition = 0;
-        Engine.Step();
-        Vector2 lKey = Engine.Find(cSearch + "Keyboard/TouchBackspace").transform.position;
-        Engine.Drag(new[] { lKey }, new[] { lKey }, 1);
-        Assert.Equal("AB", lField.text);
     }
 
     [Fact]
