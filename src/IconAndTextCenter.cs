@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Icone (première Image des enfants) et texte (premier Text des enfants) centrés ensemble : l'icône à gauche du texte,
-/// le tout centré dans l'objet. Sans mesure du texte hors du moteur, sa largeur est estimée par caractère.
+/// le tout centré dans l'objet. La largeur du texte est estimée par caractère.
 /// </summary>
 public class IconAndTextCenter : MonoBehaviour
 {
