@@ -179,10 +179,10 @@ public class CameraManager : MonoBehaviour
 		cam.nearClipPlane= Config.Camera.NearPlane; // Distance de rendu min
 		cam.rect = new Rect(0, 0, 1, 1);
 
-        var mc  = BaseApplication.GetInstance();
-		povDistance = Config.Camera.POVDist * mc.CoordSystem.Scale;
-		minAltitudeAboveTerrain = Config.Camera.MinAltAboveTerrain * mc.CoordSystem.Scale;
-		maxAltitude = Config.Camera.MaxAltAboveTerrain * mc.CoordSystem.Scale;
+        var app  = BaseApplication.GetInstance();
+		povDistance = Config.Camera.POVDist * app.CoordSystem.Scale;
+		minAltitudeAboveTerrain = Config.Camera.MinAltAboveTerrain * app.CoordSystem.Scale;
+		maxAltitude = Config.Camera.MaxAltAboveTerrain * app.CoordSystem.Scale;
 
         dampeningVelocity = Vector3.zero;
 
@@ -277,9 +277,7 @@ public class CameraManager : MonoBehaviour
             return;
 
         // Mouvements de la caméra
-        Vector3 normalizedMovement = tm.projectedDeltaPos;
-
-        this.Translate(-normalizedMovement, Space.World);
+        this.Translate(-tm.projectedDeltaPos, Space.World);
 
         // Zoom
         float zoomFactor = ((transform.position.y - minAltitudeAboveTerrain) / (maxAltitude - minAltitudeAboveTerrain));
@@ -825,8 +823,7 @@ public class CameraManager : MonoBehaviour
             float enterX;
             if (planeX.Raycast(wRayUp, out enterX))
             {
-                Vector3 newPositionCorrectedX = wRayUp.GetPoint(enterX);
-                newPositionCorrected = newPositionCorrectedX;
+                newPositionCorrected = wRayUp.GetPoint(enterX);
 
                 Plane project = new Plane(transform.up, lastMiddlePoint);
 

@@ -140,25 +140,25 @@ public class Displayer3D
         {
             return;
         }
-        var dataToIgnore = mDataByGroup[id];
+        var dataToHide = mDataByGroup[id];
         if (BaseApplication.GetModule<POIModule>(out var poiModule))
         {
-            poiModule.HideAll(dataToIgnore);
+            poiModule.HideAll(dataToHide);
         }
 
         if (BaseApplication.GetModule<ZoneModule>(out var zoneModule))
         {
-            zoneModule.HideAll(dataToIgnore);
+            zoneModule.HideAll(dataToHide);
         }
 
         if (BaseApplication.GetModule<TrackModule>(out var trackModule))
         {
-            trackModule.HideAll(dataToIgnore);
+            trackModule.HideAll(dataToHide);
         }
 
         if (BaseApplication.GetModule<Object3DModule>(out var objModule))
         {
-            objModule.HideAll(dataToIgnore);
+            objModule.HideAll(dataToHide);
         }
     }
 

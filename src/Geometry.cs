@@ -21,7 +21,7 @@ public static class Geometry
         {
             for (int i = 0; i < lines[l].Count - 1; i++)
             {
-                bool b = Intersects(p, pEdX, lines[l][i], lines[l][i + 1]);
+                bool intersects = Intersects(p, pEdX, lines[l][i], lines[l][i + 1]);
                 if (HorizRightIntersects(p, lines[l][i], lines[l][i + 1]))
                 {
                     if (debug && p == new Vector3(175f, 0, 58f))
@@ -34,7 +34,7 @@ public static class Geometry
                 }
                 else
                 {
-                    if (debug && b)
+                    if (debug && intersects)
                     {
                         HorizRightIntersects(p, lines[l][i], lines[l][i + 1], debug);
                     }
@@ -335,8 +335,8 @@ public static class Geometry
         }
         Vector3 lineStart = points[startIndex];
         Vector3 lineEnd = points[endIndex];
-        float lineSqrLen = lineEnd.x - lineStart.x;
-        float line2SqrLen = lineEnd.z - lineStart.z;
+        float lineDx = lineEnd.x - lineStart.x;
+        float lineDz = lineEnd.z - lineStart.z;
         float maxSqrDistance = 0;
         int maxSqrDistancePointIndex = -1;
 
@@ -350,7 +350,7 @@ public static class Geometry
             }
             else
             {
-                sqrDistance = Mathf.Abs(lineSqrLen * (lineStart.z - points[i].z) - (lineStart.x - points[i].x) * line2SqrLen); ///normal length
+                sqrDistance = Mathf.Abs(lineDx * (lineStart.z - points[i].z) - (lineStart.x - points[i].x) * lineDz); ///normal length
             }
 
             if (sqrDistance >= maxSqrDistance)

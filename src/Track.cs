@@ -231,7 +231,7 @@ public class Track : MapObject
         MeshRenderer mr;
         switch (mode)
         {
-            case 1:
+            case (int)eGameMode.Active:
                 try
                 {
                     mr = mGO.GetComponent<MeshRenderer>();
@@ -256,7 +256,7 @@ public class Track : MapObject
                     //do nothing
                 }
                 break;
-            case 2:
+            case (int)eGameMode.Preview:
                 if (selector != null)
                 {
                     UnityEngine.Object.Destroy(selector);
@@ -354,8 +354,7 @@ public class ChairliftLineSize : MonoBehaviour
                 p = Points[i];
             }
         }
-        float w = Mathf.Clamp((cam.position - p).sqrMagnitude * size, 0.005f, 0.01f);
-        line.widthMultiplier = w;
+        line.widthMultiplier = Mathf.Clamp((cam.position - p).sqrMagnitude * size, 0.005f, 0.01f);
     }
 }
 
@@ -496,9 +495,9 @@ public class Selector : MonoBehaviour
     {
         if (dummySegLengths != null && dummySegLengths.Count > 0)
         {
-            t = Mathf.Clamp((float)t, 0f, 1f);
+            t = Mathf.Clamp(t, 0f, 1f);
             float totalLength2 = dummySegLengths[dummySegLengths.Count - 1];
-            float tAsLength = (float)t * totalLength2;
+            float tAsLength = t * totalLength2;
 
             int seg = 0;
             while (tAsLength > dummySegLengths[seg])
