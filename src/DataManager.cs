@@ -184,8 +184,8 @@ public class DataManager
     {
         string id = info.Node["id"];
         string fullUrl = info.URL + "/" + id;
-        var n = info.Node["name"] != null ? "\n" + (string)info.Node["name"] : "";
-        LoadingManager.SetInfo("Chargement des données : " + n + "," + language + " ");
+        var name = info.Node["name"] != null ? "\n" + (string)info.Node["name"] : "";
+        LoadingManager.SetInfo("Chargement des données : " + name + "," + language + " ");
         if (info.Node["copy_id"] != null)
         {//It's a copy of preexisting data
             DataNode nodeCopy = GetNode(info.Node["copy_id"], language);
@@ -193,14 +193,14 @@ public class DataManager
         }
         else if (!mAllNodesById[language].ContainsKey(id))
         {
-            n = info.Node["name"];
+            name = info.Node["name"];
 
-            if (string.IsNullOrEmpty(n))
+            if (string.IsNullOrEmpty(name))
             {
-                n = info.Node[cNameMenuTag];
+                name = info.Node[cNameMenuTag];
             }
 
-            DataNode data = new DataNode(id, fullUrl, info.Node, n, snap);
+            DataNode data = new DataNode(id, fullUrl, info.Node, name, snap);
             try
             {
                 data.MapObject = MapObject.CreateMapObject(data.Behaviour.WorldNode, data, data.Behaviour.WorldStyle);
@@ -230,10 +230,10 @@ public class DataManager
             UnityEngine.Debug.LogError(url);
         }
         string fullUrl = url + "/" + id;
-        float per = ((float)totalNodeLoaded) / ((float)totalNodes);
+        float per = ((float)totalNodeLoaded) / totalNodes;
         LoadingManager.SetSecondCompletion(per);
-        var n = node["name"] != null ? "\n" + (string)node["name"] : "";
-        LoadingManager.SetInfo("Chargement des données(" + per.ToString("0%") + ")" + n + " ");
+        var name = node["name"] != null ? "\n" + (string)node["name"] : "";
+        LoadingManager.SetInfo("Chargement des données(" + per.ToString("0%") + ")" + name + " ");
         if (node["copy_id"] != null)
         {//It's a copy of preexisting data
             DataNode nodeCopy = GetNode(node["copy_id"]);
@@ -241,14 +241,14 @@ public class DataManager
         }
         else if (!mAllNodesById[language].ContainsKey(id))
         {
-            n = node["name"];
+            name = node["name"];
 
-            if (string.IsNullOrEmpty(n))
+            if (string.IsNullOrEmpty(name))
             {
-                n = node[cNameMenuTag];
+                name = node[cNameMenuTag];
             }
 
-            DataNode data = new DataNode(id, fullUrl, node, n, snap);
+            DataNode data = new DataNode(id, fullUrl, node, name, snap);
             try
             {
                 data.MapObject = MapObject.CreateMapObject(data.Behaviour.WorldNode, data, data.Behaviour.WorldStyle);

@@ -87,7 +87,7 @@ public class InstantSystemModule : MonoBehaviour, IModule
         }
     }
 
-    private IEnumerator CreateJSONFile(DataNode key, ISInfos infos, string jsonFilepath)
+    private IEnumerator CreateJSONFile(DataNode node, ISInfos infos, string jsonFilepath)
     {
         /////// don't recreate existing file wich are updated in the day and style /////
         if (File.Exists(jsonFilepath))
@@ -101,7 +101,7 @@ public class InstantSystemModule : MonoBehaviour, IModule
         ///////////////////////////////////////////////////////////
 
         /////// create parent (Module wich contain IS) structure ///
-        JSONNode root = UtilsModule.CreateParentStructure(key, out var lastMenu);
+        JSONNode root = UtilsModule.CreateParentStructure(node, out var lastMenu);
         ///////////////////////////////////////////////////////////
 
         //////// Create line in the father ///////////
@@ -197,12 +197,12 @@ public class InstantSystemModule : MonoBehaviour, IModule
 
     private IEnumerator DownloadLineDirectionAndSetLineGeometry(string rawUrl, string key, JSONNode result)
     {
-        string[] url = rawUrl.Split('?', StringSplitOptions.None);
-        string requestUrl = url[0];
-        if (url.Length > 1)
+        string[] urlParts = rawUrl.Split('?', StringSplitOptions.None);
+        string requestUrl = urlParts[0];
+        if (urlParts.Length > 1)
         {
-            string queryParams = url[1].Substring(url[1].IndexOf('/'));
-            requestUrl = url[0] + queryParams;
+            string queryParams = urlParts[1].Substring(urlParts[1].IndexOf('/'));
+            requestUrl = urlParts[0] + queryParams;
         }
 
         using (UnityWebRequest request = new UnityWebRequest(requestUrl, "GET"))
@@ -210,11 +210,11 @@ public class InstantSystemModule : MonoBehaviour, IModule
             yield return SendRequest(request, requestUrl, key);
             if (request.result == UnityWebRequest.Result.Success)
             {
-                JSONNode lp = JSON.Parse(request.downloadHandler.text);
+                JSONNode response = JSON.Parse(request.downloadHandler.text);
                 JSONNode outwardDirection = null;
                 JSONNode returnDirection = null;
 
-                JSONNode directions = lp["directions"];
+                JSONNode directions = response["directions"];
                 for (int i = 0; i < directions.Count; i++)
                 {
                     JSONNode direction = directions[i];
@@ -399,8 +399,8 @@ public class InstantSystemModule : MonoBehaviour, IModule
 
             if (request.result == UnityWebRequest.Result.Success)
             {
-                JSONNode lp = JSON.Parse(request.downloadHandler.text);
-                JSONNode stopsNode = lp["stopPoints"];
+                JSONNode response = JSON.Parse(request.downloadHandler.text);
+                JSONNode stopsNode = response["stopPoints"];
 
                 for (int i = 0; i < stopsNode.Count; i++)
                 {
@@ -412,7 +412,7 @@ public class InstantSystemModule : MonoBehaviour, IModule
                 
                 List<string> stopsId = timeTableByStop.Keys.ToList();
                 
-                JSONNode journeys = lp["journeys"];
+                JSONNode journeys = response["journeys"];
                 for (int j = 0; j < journeys.Count; j++)
                 {
                     JSONNode times = journeys[j]["times"];
@@ -473,14 +473,14 @@ public class InstantSystemModule : MonoBehaviour, IModule
                     
                     foreach (int key in timeTables.Keys)
                     {
-                        JSONObject tmp = new JSONObject();
-                        tmp["hour"] = key;
-                        tmp["minutes"] = new JSONArray();
+                        JSONObject hourNode = new JSONObject();
+                        hourNode["hour"] = key;
+                        hourNode["minutes"] = new JSONArray();
                         for (int j = 0; j < timeTables[key].Count; j++)
                         {
-                            tmp["minutes"].Add(timeTables[key][j]);
+                            hourNode["minutes"].Add(timeTables[key][j]);
                         }
-                        timesJSonNode.Add(tmp);
+                        timesJSonNode.Add(hourNode);
                     }
                 }
             }
@@ -555,10 +555,10 @@ public class InstantSystemModule : MonoBehaviour, IModule
 
             if (request.result == UnityWebRequest.Result.Success)
             {
-                JSONNode lp = JSON.Parse(JSON.Parse(request.downloadHandler.text)["geometries"].Value.Replace("\\", ""));
+                JSONNode featureCollection = JSON.Parse(JSON.Parse(request.downloadHandler.text)["geometries"].Value.Replace("\\", ""));
 
                 result["behaviour"]["world"] = new JSONObject();
-                JSONNode geometry = result["behaviour"]["world"]["geometry"] = lp["features"][0]["geometry"];
+                JSONNode geometry = result["behaviour"]["world"]["geometry"] = featureCollection["features"][0]["geometry"];
 
                 JSONNode coords = geometry["coordinates"];
                 for (int i = 0; i < coords.Count; i++)
@@ -588,8 +588,8 @@ public class InstantSystemModule : MonoBehaviour, IModule
 
     private IEnumerator GetStopAreasDepartures(DataNode refData, JSONNode isConfig)
     {
-        string baseURL = (string) isConfig["base_url"];
-        string key = (string) isConfig["key"];
+        string baseURL = isConfig["base_url"];
+        string key = isConfig["key"];
         using (UnityWebRequest request = new UnityWebRequest(baseURL, "GET"))
         {
             yield return SendRequest(request, baseURL, key);
@@ -598,7 +598,7 @@ public class InstantSystemModule : MonoBehaviour, IModule
 
             GPSCoords centerCoord = Config.Other.TabCoord;
             float radius = Config.Other.ISStopArea_Distance;
-            string url_departures = (string) isConfig["completeURL"];
+            string url_departures = isConfig["completeURL"];
 
             JSONNode stopAreas = list["stopAreas"];
             for (int i = 0; i < stopAreas.Count; i++)
@@ -634,9 +634,9 @@ public class InstantSystemModule : MonoBehaviour, IModule
             {
                 yield return SendRequest(request, url, key);
                 if (request.result != UnityWebRequest.Result.Success) continue;
-                var tmp = request.downloadHandler.text;
-                Debug.Log(tmp);
-                JSONNode list = JSON.Parse(tmp);
+                var text = request.downloadHandler.text;
+                Debug.Log(text);
+                JSONNode list = JSON.Parse(text);
                 JSONNode stopAreas = list["stopAreas"];
                 
                 for (int i = 0; i < stopAreas.Count; i++)
@@ -734,7 +734,7 @@ public class InstantSystemModule : MonoBehaviour, IModule
         using (UnityWebRequest request = new UnityWebRequest(url, "GET"))
         {
             yield return SendRequest(request, url, key);
-            File.WriteAllText("instantSys.json", (string)request.downloadHandler.text);
+            File.WriteAllText("instantSys.json", request.downloadHandler.text);
 
             if (request.result == UnityWebRequest.Result.Success)
             {
