@@ -108,8 +108,7 @@ public class BaseListBehavior : MonoBehaviour
 
     protected List<DataNode> FilterAndSort(List<DataNode> pNodes, DataNode father)
     {
-        List<DataNode> lnodes = FilterNodes(pNodes);
-        return SortNodes(lnodes, father);
+        return SortNodes(FilterNodes(pNodes), father);
     }
 
     protected Dictionary<string, List<DataNode>> FilterSortAndPackChildren(DataNode node)
@@ -170,12 +169,12 @@ public class BaseListBehavior : MonoBehaviour
                             if (lNodes[i].ContentNode[key] != null)
                             {
                                 bool found = false;
-                                foreach(var ende in keyValuesDesc)
+                                foreach(var entry in keyValuesDesc)
                                 {
-                                    if(lNodes[i].ContentNode[key].Value == ende.Value)
+                                    if(lNodes[i].ContentNode[key].Value == entry.Value)
                                     {
                                         found = true;
-                                        packedNodes[ende.Key].Add(lNodes[i]);
+                                        packedNodes[entry.Key].Add(lNodes[i]);
                                         break;
                                     }
                                 }

@@ -33,8 +33,7 @@ public class DemoComMenuManager : MenuManager
         SwitchMap = transform.Find("SwitchMap");
 
 
-        List<DataNode> menus = DataManager.GetInstance().GetAllNode();
-        SetButtons(menus);
+        SetButtons(DataManager.GetInstance().GetAllNode());
 
         backApp = FindAnyObjectByType<BackOnOtherApp>();
 
@@ -57,8 +56,8 @@ public class DemoComMenuManager : MenuManager
         RawImage img = video.GetComponentInChildren<RawImage>();
         UnityEngine.Video.VideoPlayer player = video.GetComponentInChildren<VideoPlayer>();
 
-        var listName = Path.GetFileNameWithoutExtension(Style.GetStyle("DemoComMenu").GetString(DemoComMenuStyle.Video));
-        player.url = MediaManager.GetInstance().GetFile(listName);
+        var videoName = Path.GetFileNameWithoutExtension(Style.GetStyle("DemoComMenu").GetString(DemoComMenuStyle.Video));
+        player.url = MediaManager.GetInstance().GetFile(videoName);
 
         var tex = new RenderTexture(500, 282, 24);
         player.targetTexture = tex;
@@ -120,8 +119,7 @@ public class DemoComMenuManager : MenuManager
             File.Delete(f);
         }
 
-        var newFile = Path.Combine(wdir, Path.GetFileName(filepath));
-        File.Copy(filepath, newFile);
+        File.Copy(filepath, Path.Combine(wdir, Path.GetFileName(filepath)));
     }
 
     private void SwitchMapLimits(DataNode pNode, UnityEngine.UI.Button pButton)
@@ -146,8 +144,7 @@ public class DemoComMenuManager : MenuManager
         BaseApplication app = BaseApplication.GetInstance();
 
         Vector4 lBoundaries = Utils.Str2Vec4(lNode.ContentNode["terrainBoundaries"]);
-        TerrainBoundaries? terrainLimits = new TerrainBoundaries((int)lBoundaries.x, (int)lBoundaries.y, (int)lBoundaries.z, (int)lBoundaries.w, -265000, 385000);
-        app.WorldMng.SetLimits(terrainLimits);
+        app.WorldMng.SetLimits(new TerrainBoundaries((int)lBoundaries.x, (int)lBoundaries.y, (int)lBoundaries.z, (int)lBoundaries.w, -265000, 385000));
 
         app.CoordSystem.Offset = new Vector2(lNode.ContentNode["offset"][0].AsFloat, lNode.ContentNode["offset"][1].AsFloat);
 
@@ -156,8 +153,7 @@ public class DemoComMenuManager : MenuManager
         var cameraLocation = app.CoordSystem.GPSToWorld(new GPSCoords(lNode.ContentNode["center"][0].AsFloat, lNode.ContentNode["center"][1].AsFloat));
         float distance = lNode.ContentNode["center_distance"].AsFloat;
         distance *= app.CoordSystem.Scale;
-        Vector3 camPos = app.CameraMgr.CenteringCoordsOn(cameraLocation, distance);
-        BaseApplication.GetInstance().CameraMgr.SetPos(camPos);
+        BaseApplication.GetInstance().CameraMgr.SetPos(app.CameraMgr.CenteringCoordsOn(cameraLocation, distance));
     }
 
     protected void Update()

@@ -11,12 +11,12 @@ public class GridUtils
         public int rowCount;
         public Vector4 padding;
 
-        public GridParameters(Vector2 cellSize, Vector2 spacing, int columnCount, Vector4 offset, int rowCount = -1)
+        public GridParameters(Vector2 cellSize, Vector2 spacing, int columnCount, Vector4 padding, int rowCount = -1)
         {
             this.spacing = spacing;
             this.cellSize = cellSize;
             this.columnCount = columnCount;
-            this.padding = offset;
+            this.padding = padding;
             this.rowCount = rowCount;
         }
     }

@@ -105,23 +105,23 @@ public class OpenCloseListMenu : SimpleListMenu
         {
             if (BaseApplication.GetModule<OpenCloseModule>(out OpenCloseModule lModule))
             {
-                if (lModule.GetInfoIfExists(item.CurrentData.ContentNode["id"].Value, out OpenCloseModule.OpenState lupdate))
+                if (lModule.GetInfoIfExists(item.CurrentData.ContentNode["id"].Value, out OpenCloseModule.OpenState lState))
                 {
                     var indicator = Resources.Load<GameObject>(cOpenCloseIndicator);
                     if (indicator != null)
                     {
-                        var obj = Instantiate(indicator);
-                        obj.transform.SetParent(item.RectTr);
+                        var indicatorInstance = Instantiate(indicator);
+                        indicatorInstance.transform.SetParent(item.RectTr);
 
-                        if (lupdate == OpenCloseModule.OpenState.OPEN)
+                        if (lState == OpenCloseModule.OpenState.OPEN)
                         {
-                            obj.GetComponent<Image>().sprite = Resources.Load<Sprite>(cOpenImage);
+                            indicatorInstance.GetComponent<Image>().sprite = Resources.Load<Sprite>(cOpenImage);
                         }
                         else
                         {
-                            obj.GetComponent<Image>().sprite = Resources.Load<Sprite>(cCloseImage);
+                            indicatorInstance.GetComponent<Image>().sprite = Resources.Load<Sprite>(cCloseImage);
                         }
-                        obj.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-35, 0, 0);
+                        indicatorInstance.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(-35, 0, 0);
                     }
                     else
                     {

@@ -88,7 +88,7 @@ public class Paging : MonoBehaviour
                     GoToPage(page);
                 });
 
-                pageObj.SetActive(nbPages <= 11);
+                pageObj.SetActive(nbPages <= MAX_PAGES_VISIBLE);
             }
             isInit = true;
         }
@@ -128,9 +128,9 @@ public class Paging : MonoBehaviour
         {
             Vector2 currentSize = mButtonsSize;
             float currentKey = i + 1f;
-            float beforeKey = 1 - ((float)(currentKey - 1f - 1f) / (float)(nbPages - 1));
-            float myKey = 1 - ((float)(currentKey - 1f) / (float)(nbPages - 1));
-            float nextKey = 1 - ((float)(currentKey - 1f + 1) / (float)(nbPages - 1));
+            float beforeKey = 1 - ((currentKey - 1f - 1f) / (float)(nbPages - 1));
+            float myKey = 1 - ((currentKey - 1f) / (float)(nbPages - 1));
+            float nextKey = 1 - ((currentKey - 1f + 1) / (float)(nbPages - 1));
 
             Color chipColor = mButtons[i].transform.Find("Deco").GetComponent<Image>().color;
 

@@ -82,8 +82,7 @@ public class ValvovoMenuManager : MenuManager
         InitClicks();
         SetStyles();
 
-        DataNode lOffice = DataManager.GetInstance().GetNode(cOfficeNav);
-        mOfficeAndDepartementActive = lOffice != null;
+        mOfficeAndDepartementActive = DataManager.GetInstance().GetNode(cOfficeNav) != null;
     }
 
     /// <summary>Initialisation des évenements d'appui sur les objets du menu</summary>

@@ -23,11 +23,11 @@ public class VtkMenuChoice : MonoBehaviour
         RectTr.SetParent(pParent);
 
         DataNode nodeMenu = DataManager.GetInstance().GetNode("home");
-        DataNode nodeChoice = DataManager.GetInstance().GetNode("home_office");
+        DataNode nodeOffice = DataManager.GetInstance().GetNode("home_office");
         Button btnMenu = RectTr.Find("ButtonMain").GetComponent<Button>();
-        Button btnChoice = RectTr.Find("ButtonOffice").GetComponent<Button>();
+        Button btnOffice = RectTr.Find("ButtonOffice").GetComponent<Button>();
         SetButton(btnMenu, nodeMenu, "home");
-        SetButton(btnChoice, nodeChoice, "home_office");
+        SetButton(btnOffice, nodeOffice, "home_office");
 
         RectTr.offsetMax = RectTr.offsetMin = Vector2.zero;
     }
@@ -137,10 +137,10 @@ public class VtkMenuList : BaseListBehavior
         }
 
         List<DataNode> removeKey = new List<DataNode>();
-        int csl = url.Split('/').Length;
+        int urlDepth = url.Split('/').Length;
         foreach (var key in savePagesByData.Keys)
         {
-            if (key.Url.Split('/').Length > csl)
+            if (key.Url.Split('/').Length > urlDepth)
             {
                 removeKey.Add(key);
             }
@@ -174,9 +174,9 @@ public class VtkMenuList : BaseListBehavior
     void SetTitle()
     {
         RectTransform titleRect = RectTr.Find("Title") as RectTransform;
-        IconAndTextCenter text = titleRect.GetComponentInChildren<IconAndTextCenter>();
-        Style.ApplyOnText("ImageMenuMenu_Title", text.GetComponentInChildren<Text>());
-        text.SetIconAndText(currentStyle.GetSprite(VtkMenuListStyle.icon), new Vector2(60, 60), CurrentData.Name, 1000);
+        IconAndTextCenter iconAndText = titleRect.GetComponentInChildren<IconAndTextCenter>();
+        Style.ApplyOnText("ImageMenuMenu_Title", iconAndText.GetComponentInChildren<Text>());
+        iconAndText.SetIconAndText(currentStyle.GetSprite(VtkMenuListStyle.icon), new Vector2(60, 60), CurrentData.Name, 1000);
         RawImage tmpImage = titleRect.GetComponentInChildren<RawImage>();
         titleRect.GetComponent<Image>().color = currentStyle.GetColor(VtkMenuListStyle.mainColor);
         Destroy(tmpImage.gameObject);
@@ -203,7 +203,7 @@ public class VtkMenuList : BaseListBehavior
         List<Vector2> positions = GridUtils.GetPositionForItems(CurrentData.Children.Count, param);
 
 
-        int pages = Mathf.CeilToInt(CurrentData.Children.Count / (float)itemByPage);
+        int pages = Mathf.CeilToInt(CurrentData.Children.Count / itemByPage);
 
         GetComponentInChildren<ScrollWithSwipe>().PagesCount = pages - 1;
 
@@ -215,15 +215,15 @@ public class VtkMenuList : BaseListBehavior
 
         for (int i = 0; i < CurrentData.Children.Count; i++)
         {
-            IMenu<InfosEnum, InfosEnum> mainMenu = CreateItem(CurrentData.Children[i], content);
-            mainMenu.RectTr.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, param.cellSize.x);
-            mainMenu.RectTr.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, param.cellSize.y);
-            mainMenu.RectTr.anchoredPosition = positions[i];
+            IMenu<InfosEnum, InfosEnum> item = CreateItem(CurrentData.Children[i], content);
+            item.RectTr.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, param.cellSize.x);
+            item.RectTr.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, param.cellSize.y);
+            item.RectTr.anchoredPosition = positions[i];
         }
 
 
-        int rows = Mathf.CeilToInt(CurrentData.Children.Count / 4f);
-        content.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ((param).cellSize.x * rows) + ((param).spacing.x * (rows - 1)) + (param).padding.x + (param).padding.z);
+        int columns = Mathf.CeilToInt(CurrentData.Children.Count / 4f);
+        content.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (param.cellSize.x * columns) + (param.spacing.x * (columns - 1)) + param.padding.x + param.padding.z);
 
     }
 
@@ -464,8 +464,7 @@ public class VtkWeatherPopup : MonoBehaviour
         List<WeatherInfos.Weather> weathers = new List<WeatherInfos.Weather>();
         for (int i = 0; i < 9 && i < WeatherInfos.CurrentWeather.weathers.Count; i++)
         {
-            WeatherInfos.Weather weather = WeatherInfos.CurrentWeather.weathers[i];
-            weathers.Add(weather);
+            weathers.Add(WeatherInfos.CurrentWeather.weathers[i]);
         }
         WeatherInfos.Instance.CreateWeatherGraph(transform.Find("Background/WeatherProfile").gameObject, currentStyle.GetColor(VtkWeatherPopupStyle.lineColor), currentStyle.GetSprite(VtkWeatherPopupStyle.markupImg), currentStyle.GetColor(VtkWeatherPopupStyle.markupColor), weathers);
 
