@@ -22,9 +22,7 @@ public class FakeKeyboard : MonoBehaviour
 
 
         SwitchCase(isUpperCase);
-        Button[] butTab = GetComponentsInChildren<Button>();
-
-        foreach (Button but in butTab)
+        foreach (Button but in GetComponentsInChildren<Button>())
         {
             GameObject go = but.gameObject;
             but.onClick.AddListener(() => OnKeyClick(go));
@@ -78,8 +76,7 @@ public class FakeKeyboard : MonoBehaviour
             {
                 if (_selectionLength > 0)
                 {
-                    string newText = targetField.text.Remove(_caretPosition, _selectionLength);
-                    targetField.text = newText;
+                    targetField.text = targetField.text.Remove(_caretPosition, _selectionLength);
                     _selectionLength = 0;
                 }
                 else
@@ -92,8 +89,7 @@ public class FakeKeyboard : MonoBehaviour
                         return;
                     try
                     {
-                        string newText = targetField.text.Remove(correctIndex, 1);
-                        targetField.text = newText;
+                        targetField.text = targetField.text.Remove(correctIndex, 1);
                         _caretPosition--;
 
                         if (_caretPosition > targetField.text.Length)
@@ -167,16 +163,14 @@ public class FakeKeyboard : MonoBehaviour
         isUpperCase = pCase;
         if (isUpperCase)
         {
-            Text[] txtTab = GetComponentsInChildren<Text>();
-            foreach (Text t in txtTab)
+            foreach (Text t in GetComponentsInChildren<Text>())
             {
                 t.text = t.text.ToUpper();
             }
         }
         else
         {
-            Text[] txtTab = GetComponentsInChildren<Text>();
-            foreach (Text t in txtTab)
+            foreach (Text t in GetComponentsInChildren<Text>())
             {
                 t.text = t.text.ToLower();
             }
@@ -192,8 +186,7 @@ public class FakeKeyboard : MonoBehaviour
     {
         if (_selectionLength > 0)
         {
-            string newText = targetField.text.Remove(_caretPosition, _selectionLength);
-            targetField.text = newText;
+            targetField.text = targetField.text.Remove(_caretPosition, _selectionLength);
             _selectionLength = 0;
         }
         try
@@ -201,8 +194,7 @@ public class FakeKeyboard : MonoBehaviour
             if (_caretPosition > targetField.text.Length)
                 _caretPosition = targetField.text.Length;
 
-            string newText = targetField.text.Insert(_caretPosition, (txt));
-            targetField.text = newText;
+            targetField.text = targetField.text.Insert(_caretPosition, (txt));
             _caretPosition += txt.Length;
 
             if (targetField.text.Length <= _caretPosition)

@@ -256,7 +256,7 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
 
     void SetLabels(Style pStyle)
     {
-        ImageAndTextGridBloc l = transform.GetComponentInChildren<ImageAndTextGridBloc>();
+        ImageAndTextGridBloc lGrid = transform.GetComponentInChildren<ImageAndTextGridBloc>();
 
         Dictionary<string, Sprite> lListDico = new Dictionary<string, Sprite>();
         JSONNode lNode = CurrentData.ContentNode[FicheRandoData.Labels.Value];
@@ -270,25 +270,25 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
             }
         }
 
-        l.SetInfos(lListDico, Color.white, "FicheTextBase");
+        lGrid.SetInfos(lListDico, Color.white, "FicheTextBase");
     }
 
     void SetTitleAndTextBloc(string transformPath, string contentNodeName, string title, string titleStyle, string textStyle)
     {
-        TitleAndTextBloc lDesc = transform.Find(transformPath).GetComponent<TitleAndTextBloc>();
+        TitleAndTextBloc lBloc = transform.Find(transformPath).GetComponent<TitleAndTextBloc>();
         if (!string.IsNullOrEmpty((string)CurrentData.ContentNode[contentNodeName]))
         {
-            lDesc.SetInfos(title, (string)CurrentData.ContentNode[contentNodeName], titleStyle, textStyle);
+            lBloc.SetInfos(title, (string)CurrentData.ContentNode[contentNodeName], titleStyle, textStyle);
         }
         else
         {
-            lDesc.gameObject.SetActive(false);
+            lBloc.gameObject.SetActive(false);
         }
     }
 
     void SetInfoBloc(Style pStyle, Color blocBackground)
     {
-        InfosRandoBloc l = GetComponentInChildren<InfosRandoBloc>();
+        InfosRandoBloc lInfosBloc = GetComponentInChildren<InfosRandoBloc>();
 
         string lDistStr = CurrentData.ContentNode[FicheRandoData.Distance.Value].Value.Replace('.', ',');
         if (lDistStr.Equals("0"))
@@ -312,8 +312,8 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
         if (lElevStr == "m" || lElevStr == "0m")
             lElevStr = "";
 
-        l.SetInfos(lDistStr, lDistUnity, lDurStr, lElevStr);
-        l.SetColor(blocBackground, "FicheTextBase");
+        lInfosBloc.SetInfos(lDistStr, lDistUnity, lDurStr, lElevStr);
+        lInfosBloc.SetColor(blocBackground, "FicheTextBase");
     }
 
     void SetTypeCyclo(Transform pFirstLine, Style pStyle)
@@ -323,19 +323,19 @@ public class FicheRando : MonoBehaviour, IMenu<FicheRandoStyle, FicheRandoData>
         if (CurrentData.ContentNode[FicheRandoData.BikeType.Value] != null)
         {
             Sprite lSprite = null;
-            string s = LanguageManager.GetValue("TypeVelo_Cyclo");
+            string lValue = LanguageManager.GetValue("TypeVelo_Cyclo");
             if (CurrentData.ContentNode[FicheRandoData.BikeType.Value].Value == "VTT")
             {
-                s = LanguageManager.GetValue("TypeVelo_VTT");
+                lValue = LanguageManager.GetValue("TypeVelo_VTT");
                 lSprite = pStyle.GetSprite(BikeTypeStyle.VTT);
             }
             else
             {
-                s = LanguageManager.GetValue("TypeVelo_Cyclo");
+                lValue = LanguageManager.GetValue("TypeVelo_Cyclo");
                 lSprite = pStyle.GetSprite(BikeTypeStyle.Cyclo);
             }
             
-            lTypeCyclo.SetInfos(lSprite, s, Color.white, "FicheTextBase");
+            lTypeCyclo.SetInfos(lSprite, lValue, Color.white, "FicheTextBase");
         }
         else
         {

@@ -117,18 +117,18 @@ public class ImageAndTextPopup : MonoBehaviour, IMenu<ImageAndTextPopupStyle, Im
 
         Text title = mPopup.Find("Title").GetComponent<Text>();
         title.text = CurrentData.Name;
-        Style titleStyle = Style.GetStyle(pStyle.GetString(ImageAndTextPopupStyle.titleTextStyle));
-        if (titleStyle != null)
+        Style textStyle = Style.GetStyle(pStyle.GetString(ImageAndTextPopupStyle.titleTextStyle));
+        if (textStyle != null)
         {
-            titleStyle.ApplyOnText(title);
+            textStyle.ApplyOnText(title);
         }
 
         Text description = mPopup.Find("Description").GetComponent<Text>();
         description.text = CurrentData.ContentNode[ImageAndTextPopupData.DescriptionCard.Value].Value;
-        titleStyle = Style.GetStyle(pStyle.GetString(ImageAndTextPopupStyle.descriptionTextStyle));
-        if (titleStyle != null)
+        textStyle = Style.GetStyle(pStyle.GetString(ImageAndTextPopupStyle.descriptionTextStyle));
+        if (textStyle != null)
         {
-            titleStyle.ApplyOnText(description);
+            textStyle.ApplyOnText(description);
         }
 
         Image image = transform.Find("Background/Image").GetComponent<Image>();

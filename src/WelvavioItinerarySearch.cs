@@ -64,8 +64,7 @@ public class WelvavioItinerarySearch : MonoBehaviour
 
 		if (tutoIsActivated)
         {
-			var list = Departure.ListResult;
-			var rect = list as RectTransform;
+			var rect = Departure.ListResult as RectTransform;
 			if (rect)
             {
 				var tmp = rect.anchoredPosition;
@@ -147,26 +146,24 @@ public class WelvavioItinerarySearch : MonoBehaviour
 
 	private void DepartureSetFromPin(Vector3 worldPos)
     {
-		var t = BaseApplication.GetInstance().CoordSystem.WorldToGPS(worldPos);
-		Departure.SetGPSInfo(Conversion.Lambert93ToWGS84(t));
+		Departure.SetGPSInfo(Conversion.Lambert93ToWGS84(BaseApplication.GetInstance().CoordSystem.WorldToGPS(worldPos)));
 	}
 
 	private void DestinationSetFromPin(Vector3 worldPos)
     {
-		var t = BaseApplication.GetInstance().CoordSystem.WorldToGPS(worldPos);
-		Destination.SetGPSInfo(Conversion.Lambert93ToWGS84(t));
+		Destination.SetGPSInfo(Conversion.Lambert93ToWGS84(BaseApplication.GetInstance().CoordSystem.WorldToGPS(worldPos)));
 	}
 
 	private void InitDateAndHour()
 	{
 		//Init hour & minutes
-		var transform = Hour.GetComponentInChildren<VerticalLayoutGroup>().transform;
-		GameObject baseObj = transform.GetChild(0).gameObject;
-		InitDateContent(transform, baseObj, 24);
+		var content = Hour.GetComponentInChildren<VerticalLayoutGroup>().transform;
+		GameObject baseObj = content.GetChild(0).gameObject;
+		InitDateContent(content, baseObj, 24);
 
-		transform = Minutes.GetComponentInChildren<VerticalLayoutGroup>().transform;
-		baseObj = transform.GetChild(0).gameObject;
-		InitDateContent(transform, baseObj, 60);
+		content = Minutes.GetComponentInChildren<VerticalLayoutGroup>().transform;
+		baseObj = content.GetChild(0).gameObject;
+		InitDateContent(content, baseObj, 60);
 
 		//Init date
 		Date.onClick.AddListener(DateClicked);
@@ -176,14 +173,14 @@ public class WelvavioItinerarySearch : MonoBehaviour
 
     public void SetTimeToNow()
 	{
-		int c = 24;
+		int hourCount = 24;
 		DateTime dt = DateTime.Now;
 		dt = dt.AddMinutes(5);
-		int h = c - dt.Hour - 1;
-		int c2 = 60;
+		int h = hourCount - dt.Hour - 1;
+		int minuteCount = 60;
 		dt = DateTime.Now;
 		dt = dt.AddMinutes(5);
-		int m = c2 - dt.Minute - 1;
+		int m = minuteCount - dt.Minute - 1;
 
 		Hour.CurrentPage = h;
 		Minutes.CurrentPage = m;
@@ -194,14 +191,14 @@ public class WelvavioItinerarySearch : MonoBehaviour
 	private IEnumerator Hack()
     {
 		yield return null;
-		int c = 24;
+		int hourCount = 24;
 		DateTime dt = DateTime.Now;
 		dt = dt.AddMinutes(5);
-		int h = c - dt.Hour - 1;
-		int c2 = 60;
+		int h = hourCount - dt.Hour - 1;
+		int minuteCount = 60;
 		dt = DateTime.Now;
 		dt = dt.AddMinutes(5);
-		int m = c2 - dt.Minute - 1;
+		int m = minuteCount - dt.Minute - 1;
 
 		Hour.GoToScreen(h, false);
 		Minutes.GoToScreen(m, false);
@@ -211,9 +208,7 @@ public class WelvavioItinerarySearch : MonoBehaviour
 	{
 		for (int i = 1; i < max; i++)
 		{
-			var tmp = Instantiate(baseObj, parent);
-			var txt = tmp.GetComponent<Text>();
-			txt.text = i.ToString("00");
+			Instantiate(baseObj, parent).GetComponent<Text>().text = i.ToString("00");
 		}
 	}
 
@@ -233,13 +228,13 @@ public class WelvavioItinerarySearch : MonoBehaviour
 	private void DepartureOrArrivalClicked(bool setToArrival)
     {
 		var color = Style.GetStyle("AlbatreMenu").GetColor(AlbatreMenuStyle.MobiliteColor);
-		var helloColor = new Color(0.9254902f, 0.9254902f, 0.9254902f);
+		var lightGray = new Color(0.9254902f, 0.9254902f, 0.9254902f);
 		var whiteColor = Color.white;
 		var gray = new Color(0.2352941f, 0.2352941f, 0.2352941f);
 
 		if (setToArrival)
         {
-			DepartureTime.image.color = helloColor;
+			DepartureTime.image.color = lightGray;
 			DepartureTime.GetComponentInChildren<Text>().color = gray;
 			ArrivalTime.image.color = color;
 			ArrivalTime.GetComponentInChildren<Text>().color = whiteColor;
@@ -248,7 +243,7 @@ public class WelvavioItinerarySearch : MonoBehaviour
         {
 			DepartureTime.image.color = color;
 			DepartureTime.GetComponentInChildren<Text>().color = whiteColor;
-			ArrivalTime.image.color = helloColor;
+			ArrivalTime.image.color = lightGray;
 			ArrivalTime.GetComponentInChildren<Text>().color = gray;
 		}
 

@@ -126,11 +126,11 @@ public class WelvavioSimulationView : MonoBehaviour
             if (simuAnimating || !BaseApplication.GetInstance().CameraMgr.alignmentCompleted)
                 return;
 
-            float s = simMod.speedFactor * 2f;
+            float speed = simMod.speedFactor * 2f;
 
-            if ((int)s > 16)
-                s = 1;
-            simMod.SetSpeedFactor(s);
+            if ((int)speed > 16)
+                speed = 1;
+            simMod.SetSpeedFactor(speed);
             simuSpeedText.text = "x" + ((int)simMod.speedFactor).ToString("0");
         }
     }
@@ -165,8 +165,8 @@ public class WelvavioSimulationView : MonoBehaviour
         {
             if (mChart != null && CurrentData.MapObject != null && CurrentData.MapObject is Track)
             {
-                bool proceedingToAutoAlignment = BaseApplication.GetInstance().CameraMgr.alignmentCompleted;
-                if (simMod.isPlaying && proceedingToAutoAlignment)
+                bool alignmentCompleted = BaseApplication.GetInstance().CameraMgr.alignmentCompleted;
+                if (simMod.isPlaying && alignmentCompleted)
                 {
                     SetGraphPointer(simMod);
                 }

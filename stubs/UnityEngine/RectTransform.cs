@@ -80,8 +80,7 @@ public sealed class RectTransform : Transform
         }
         set
         {
-            Vector2 p = new Vector2(value.x, value.y) - AnchorReference();
-            mAnchoredPosition = p;
+            mAnchoredPosition = new Vector2(value.x, value.y) - AnchorReference();
             mLocalPosition = new Vector3(0f, 0f, value.z);
         }
     }
