@@ -223,7 +223,7 @@ public class VtkMenuList : BaseListBehavior
 
 
         int columns = Mathf.CeilToInt(CurrentData.Children.Count / 4f);
-        content.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (param.cellSize.x * columns) + (param.spacing.x * (columns - 1)) + param.padding.x + param.padding.z);
+        content.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ((param).cellSize.x * columns) + ((param).spacing.x * (columns - 1)) + (param).padding.x + (param).padding.z);
 
     }
 
